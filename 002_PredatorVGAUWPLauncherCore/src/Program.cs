@@ -64,7 +64,7 @@ namespace PredatorVGAUWPLauncherCore
             }
 
             // 直接启动主程序
-            string fullDir = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), @"..\PredatorVGA");
+            string fullDir = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), @"..\PredatorVGA");
             // The main executable lives in the PredatorVGA folder beside this launcher's parent
             // folder.
             string fullPath = Path.Combine(fullDir, @"PredatorBifrost.exe");
