@@ -97,8 +97,8 @@ namespace PredatorVGAOSD
             // leaves PANEL_VISIBILITY unchanged.
             try
             {
-                //HKEY_CURRENT_USER\SOFTWARE\Alririo\PredatorVGA
-                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Alririo\PredatorVGA", RegistryKeyPermissionCheck.ReadWriteSubTree))
+                //HKEY_CURRENT_USER\SOFTWARE\Alririo\ZentaTia, where the main program writes ShowOSD
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Alririo\ZentaTia", RegistryKeyPermissionCheck.ReadWriteSubTree))
                 {
 
                     // A missing key or value hides the panel. A present value hides it only when
