@@ -1,4 +1,3 @@
-using PredatorVGA.Settings;
 using System;
 using System.Windows.Data;
 using System.Windows;

@@ -1,4 +1,3 @@
-using ZentaTia.Data;
 using ZentaTia.i18n;
 using ZentaTia.Utilities;
 using System;
@@ -9,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using WPFColorPicker;
 
 namespace ZentaTia.Control
 {

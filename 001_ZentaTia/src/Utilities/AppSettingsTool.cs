@@ -6,7 +6,7 @@ using System.Windows.Shell;
 
 using ZentaTia.Models;
 
-using ZentaTiaUtil;
+using PredatorVGAUtil;
 
 namespace ZentaTia.Utilities
 {
@@ -47,16 +47,37 @@ namespace ZentaTia.Utilities
             return isOK;
         }
 
+        /// <summary>
+        /// Reads Settings.json into GlobalSettings, or creates the defaults when there is no file.
+        /// </summary>
+        public bool LoadAppSettings()
+        {
+            string filePath = Path.Combine(AppPathUtility.AppDataFolder, "Settings.json");
+            if (!File.Exists(filePath))
+            {
+                return LoadDefaultAppSettings();
+            }
+            AppConfigModel.GlobalSettings = JsonSerializer.Deserialize<AppConfigModel>(File.ReadAllText(filePath), SerializationOptions());
+            return true;
+        }
+
+        /// <summary>
+        /// Enums are written as names rather than numbers, so loading the file needs the same string
+        /// enum converter.
+        /// </summary>
+        private static JsonSerializerOptions SerializationOptions()
+        {
+            JsonSerializerOptions serializationOptions = new JsonSerializerOptions() { WriteIndented = true };
+            serializationOptions.Converters.Add(new JsonStringEnumConverter());
+            return serializationOptions;
+        }
+
         public bool SaveAppSettings()
         {
 
             bool isOK = true;
 
-            // Enums are written as names rather than numbers, so loading the file needs a matching
-            // string enum converter.
-            JsonSerializerOptions serializationOptions = new JsonSerializerOptions() { WriteIndented = true };
-            serializationOptions.Converters.Add(new JsonStringEnumConverter());
-            string szJsonSetting = JsonSerializer.Serialize(AppConfigModel.GlobalSettings, serializationOptions);
+            string szJsonSetting = JsonSerializer.Serialize(AppConfigModel.GlobalSettings, SerializationOptions());
             string filePath = Path.Combine(AppPathUtility.AppDataFolder, "Settings.json");
             // Overwrites the whole file; an I/O failure throws out of this method, so the true it
             // returns only means the write went through.

@@ -42,11 +42,11 @@ namespace ZentaTia.Utilities
         public LightingProfileManager()
         {
             // Check folder exist
-            if (!Directory.Exists(ZentaTiaUtil.AppPathUtility.PresetsFolder))
-                Directory.CreateDirectory(ZentaTiaUtil.AppPathUtility.PresetsFolder);
+            if (!Directory.Exists(PredatorVGAUtil.AppPathUtility.PresetsFolder))
+                Directory.CreateDirectory(PredatorVGAUtil.AppPathUtility.PresetsFolder);
             // The template file is always lighting.xml. Per-card files are named separately in
             // SelectVGACard and SaveProfiles.
-            _pfpath = Path.Combine(ZentaTiaUtil.AppPathUtility.PresetsFolder, "lighting.xml");
+            _pfpath = Path.Combine(PredatorVGAUtil.AppPathUtility.PresetsFolder, "lighting.xml");
         }
 
         public void ClearPersistProfiles()
@@ -363,7 +363,7 @@ namespace ZentaTia.Utilities
             if (result.Count()==0)
             {
                 // use path to find profiles
-                var profilepath = Path.Combine(ZentaTiaUtil.AppPathUtility.PresetsFolder, string.Format("{0}_Light.xml", strVGAName));
+                var profilepath = Path.Combine(PredatorVGAUtil.AppPathUtility.PresetsFolder, string.Format("{0}_Light.xml", strVGAName));
                 // Load Profile From file
                 if (!File.Exists(profilepath) || !CheckProfileVersion(profilepath))
                 {
@@ -394,7 +394,7 @@ namespace ZentaTia.Utilities
         public void OpenProfileFolder()
         {
             // Process for open profile folder
-            Process.Start(ZentaTiaUtil.AppPathUtility.PresetsFolder);
+            Process.Start(PredatorVGAUtil.AppPathUtility.PresetsFolder);
         }
 
         /// <summary>
@@ -408,7 +408,7 @@ namespace ZentaTia.Utilities
             // Save Profiles for current Active VGA
             // Profile Name should as VGAName
             var profilename = strVGAName ?? ProfileManager.Current.ListName;
-            var profilepath = Path.Combine(ZentaTiaUtil.AppPathUtility.PresetsFolder, string.Format("{0}_Light.xml", profilename));
+            var profilepath = Path.Combine(PredatorVGAUtil.AppPathUtility.PresetsFolder, string.Format("{0}_Light.xml", profilename));
             Serilog.Log.Logger.Information("Save Profiles: {0}_Light.xml", profilename);
             XDocument doc = new XDocument(new XComment(string.Format("{0} profiles", profilename)),
                 new XElement("profiles", ""));

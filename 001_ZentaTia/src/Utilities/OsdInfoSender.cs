@@ -3,7 +3,7 @@ using System.Collections;
 using System.ServiceModel;
 using System.Windows;
 using Microsoft.Win32;
-using ZentaTia.WCF;
+using PredatorVGAOSD.OSD_WCF;
 using Serilog;
 
 namespace ZentaTia.Utilities
@@ -16,9 +16,9 @@ namespace ZentaTia.Utilities
     public class OsdInfoSender
     {
         public static OsdInfoSender _manager = null;
-        static string serviceAddress = "net.pipe://serviceHostName/ZentaTiaService";
-        ChannelFactory<IZentaTiaService> factory = new ChannelFactory<IZentaTiaService>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), new EndpointAddress(serviceAddress));
-        IZentaTiaService service;
+        static string serviceAddress = "net.pipe://localhost/PredatorVGAService";
+        ChannelFactory<IPredatorVGAService> factory = new ChannelFactory<IPredatorVGAService>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), new EndpointAddress(serviceAddress));
+        IPredatorVGAService service;
         bool canShowOSD;
 
         /// <summary>

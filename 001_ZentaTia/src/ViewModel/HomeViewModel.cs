@@ -1,4 +1,4 @@
-using PredatorVGA.Commands;
+using ZentaTia.Commands;
 using ZentaTia.Models;
 using ZentaTia.Utilities;
 using System;

@@ -1,5 +1,5 @@
 using Microsoft.Win32;
-using PredatorVGA.Commands;
+using ZentaTia.Commands;
 using ZentaTia.Models;
 using ZentaTia.Utilities;
 using Serilog;

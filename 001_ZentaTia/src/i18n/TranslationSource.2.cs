@@ -7,16 +7,8 @@ using System.Windows;
 
 namespace ZentaTia.i18n
 {
-    public class TranslationSource : INotifyPropertyChanged
+    public partial class TranslationSource : INotifyPropertyChanged
     {
-        /// <summary>
-        /// A single shared instance, used both for lookups and as the holder of the culture.
-        /// </summary>
-        private static readonly TranslationSource instance = new TranslationSource();
-        public static TranslationSource Instance { get { return instance; } }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
         /// <summary>
         /// Notify all listeners of a change.
         /// </summary>
@@ -50,28 +42,6 @@ namespace ZentaTia.i18n
             catch
             {
                 return key;
-            }
-        }
-
-        /// <summary>
-        /// The current CultureInfo.
-        /// </summary>
-        public CultureInfo CurrentCulture
-        {
-            get => Strings.Culture;
-            set
-            {
-                // Setting the same culture does nothing, so bindings refresh only on a real
-                // change.
-                if (!Equals(Strings.Culture, value))
-                {
-                    // Only the calling thread's cultures change.
-                    Thread.CurrentThread.CurrentCulture = value;
-                    Thread.CurrentThread.CurrentUICulture = value;
-                    Strings.Culture = value;
-                    OnPropertyChange();
-                }
-
             }
         }
     }

@@ -4,11 +4,12 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;
 using System.Resources;
+using System.Threading;
 using System.Windows;
 
 namespace ZentaTia.i18n
 {
-    public class TranslationSource : INotifyPropertyChanged
+    public partial class TranslationSource : INotifyPropertyChanged
     {
         public static TranslationSource Instance { get; } = new TranslationSource();
         public static ObservableCollection<string> LST_LCID = new ObservableCollection<string>()
@@ -54,6 +55,10 @@ namespace ZentaTia.i18n
                 if (!ReferenceEquals(currentCulture, value))
                 {
                     currentCulture = value;
+                    // Only the calling thread's cultures change.
+                    Thread.CurrentThread.CurrentCulture = value;
+                    Thread.CurrentThread.CurrentUICulture = value;
+                    Strings.Culture = value;
                     // An empty property name tells WPF that every property changed, so all bound
                     // indexer strings refresh.
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
