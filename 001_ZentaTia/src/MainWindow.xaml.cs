@@ -52,6 +52,7 @@ namespace ZentaTia
             AppSettingsViewModel.Instance.CurrentDisplayCard = name;
             GlobalManager.ProfileManager.SelectVGACard(name);
             GlobalManager.LightingProfileManager.SelectVGACard(name);
+            HomePage.SelectedDisplayCard(name);
         }
     }
 }

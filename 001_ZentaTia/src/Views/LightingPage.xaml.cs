@@ -1556,7 +1556,7 @@ namespace ZentaTia.Views
 					}
 					ConfirmRemovalViewModel confirmRemovalViewModel = new ConfirmRemovalViewModel("Confirm Remove Profile", MW.TmpString);
 					var result = _confirmRemoval.OpenDialog<DialogResults>(confirmRemovalViewModel, Application.Current.MainWindow);
-					if (result == DialogResults.Ok)
+					if (result == DialogResults.Yes)
 					{
 						LightingProfileManager.DeleteProfile(MW.TmpString);
 					}

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 
 using ZentaTia.Utilities;
-using static ZentaTia.Utilities.GlobalManager;
 using ZentaTia.ViewModel;
 
 namespace ZentaTia.Views

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using ZentaTia.Utilities;
-using static ZentaTia.Utilities.GlobalManager;
 using ZentaTia.ViewModel;
 
 namespace ZentaTia.Views

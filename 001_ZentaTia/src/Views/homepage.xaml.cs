@@ -9,7 +9,7 @@ using System.Windows.Input;
 
 using ZentaTia.Service;
 using ZentaTia.ViewModel;
-using static ZentaTia.Utilities.GlobalManager;
+using ZentaTia.Utilities;
 using Microsoft.Extensions.DependencyInjection;
 using ZentaTia.Models;
 
@@ -184,6 +184,9 @@ namespace ZentaTia.Views
                 if (editResult != null)
                 {
                     ProfileManager.UpdateProfileName(main.TmpString, editResult.Name);
+                    // Renaming the profile that is to be selected also renames the selection
+                    // target.
+                    if (main.TmpString == main.TmpString2) { main.TmpString2 = editResult.Name; }
                 }
                 main.TmpString = null;
 
@@ -505,6 +508,8 @@ namespace ZentaTia.Views
             {
                 if (!ShowConfirmLeaveMessageDialog())
                 {
+                    // Stops the press here, so the radio is not checked and the profile stays.
+                    e.Handled = true;
                     return;
                 }
             }
