@@ -63,6 +63,10 @@ namespace ZentaTia
         private void OnExit(object sender, ExitEventArgs e)
         {
             SystemEvents.PowerModeChanged -= OnPowerModeChanged;
+            if (DisplayCardModel.DisplayCards.Count > 0)
+            {
+                ((MainWindow)MainWindow).LightingPage.Close();
+            }
             AppSettingsTool.Manager.SaveAppSettings();
             ServiceProvider.Host.StopAsync().Wait();
             ServiceProvider.Host.Dispose();

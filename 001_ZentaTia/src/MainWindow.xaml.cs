@@ -53,6 +53,7 @@ namespace ZentaTia
             GlobalManager.ProfileManager.SelectVGACard(name);
             GlobalManager.LightingProfileManager.SelectVGACard(name);
             HomePage.SelectedDisplayCard(name);
+            LightingPage.SelectVGACard(name);
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the vendor's graphics-card control library, which drives the card's tuning, fan and
 // LEDs through its driver: a device, so it is not rebuilt. It emulates one adaptor with fixed
-// ranges, an effect table per LED area, and readings that follow what the setters were given.
+// ranges, one effect table for its LED areas, and readings that follow what the setters were given.
 using System;
 
 namespace PredatorVGA
@@ -24,9 +24,9 @@ namespace PredatorVGA
             }
         }
 
-        // Area 0x01 (all zones together) offers every effect; a single zone offers those that need
-        // no neighbouring zone.
-        private static readonly EffectInfo[] AllEffects =
+        // Every area (all zones 0x01, or one zone) offers the same effects in the same order; the
+        // main program looks a zone's effect up by its index in the list of another area.
+        private static readonly EffectInfo[] Effects =
         {
             new EffectInfo("Static", 0x00, Brightness | Color),
             new EffectInfo("Breathing", 0x01, Speed | Duration | Brightness | Color),
@@ -42,11 +42,6 @@ namespace PredatorVGA
             new EffectInfo("RainbowStack", 0x0B, Speed | Brightness | Direction),
             new EffectInfo("Snake", 0x0F, Speed | Brightness | Direction),
             new EffectInfo("Off", 0x99, 0),
-        };
-
-        private static readonly EffectInfo[] ZoneEffects =
-        {
-            AllEffects[0], AllEffects[1], AllEffects[2], AllEffects[3], AllEffects[6], AllEffects[10], AllEffects[11], AllEffects[13],
         };
 
         private readonly DateTime started = DateTime.Now;
@@ -230,29 +225,24 @@ namespace PredatorVGA
             fanSpeed = speed;
         }
 
-        private static EffectInfo[] Effects(int area)
-        {
-            return area == 0x01 ? AllEffects : ZoneEffects;
-        }
-
         public static int GetNumOfEffects(int area)
         {
-            return Effects(area).Length;
+            return Effects.Length;
         }
 
         public static string GetEffectName(int area, int index)
         {
-            return Effects(area)[index].Name;
+            return Effects[index].Name;
         }
 
         public static int GetEffectID(int area, int index)
         {
-            return Effects(area)[index].ID;
+            return Effects[index].ID;
         }
 
         public static void GetEffectOptionTypes(int area, int index, ref int options)
         {
-            options = Effects(area)[index].Options;
+            options = Effects[index].Options;
         }
 
         public static void GetEffectDefault(int area, int index, out int speed, out int duration, out int brightness, out int direction)

@@ -628,11 +628,14 @@ namespace ZentaTia.Models
         }
 
         /// <summary>
-        /// Updates only slot 0, so a resume replays zone slots with their older colour.
+        /// Updates the area's own slot, and slot 0 while it holds the same area, so a resume
+        /// replays every zone with its latest colour.
         /// </summary>
         public static void SetEffectColor(AreaType area, int nEffect, Color Color)
         {
-            lastColor[0] = Color;
+            lastColor[ConvertArea(area)] = Color;
+            if (lastArea[0] == area)
+                lastColor[0] = Color;
 
             if (_VgaControl != null && nEffect >= 0)
             {
@@ -646,11 +649,13 @@ namespace ZentaTia.Models
         }
 
         /// <summary>
-        /// Updates only slot 0, as with the colour.
+        /// Updates the recorded slots as with the colour.
         /// </summary>
         public static void SetEffectBrightness(AreaType area, int nEffect, int nBrightness)
         {
-            lastBrightness[0] = nBrightness;
+            lastBrightness[ConvertArea(area)] = nBrightness;
+            if (lastArea[0] == area)
+                lastBrightness[0] = nBrightness;
 
             if (_VgaControl != null && nEffect >= 0)
             {
