@@ -54,6 +54,7 @@ namespace ZentaTia
             GlobalManager.LightingProfileManager.SelectVGACard(name);
             HomePage.SelectedDisplayCard(name);
             LightingPage.SelectVGACard(name);
+            MonitoringPage.SelectedDisplayCard(name);
         }
     }
 }

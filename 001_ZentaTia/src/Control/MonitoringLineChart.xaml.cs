@@ -426,11 +426,7 @@ namespace ZentaTia.Control
         #region private field
 
         private static List<MonitoringLineChart> _monitoringLineCharts = new List<MonitoringLineChart>();
-        /// <summary>
-        /// Registered under the name "ColorCommand"; XAML bindings must use that name, not
-        /// CloseCommand.
-        /// </summary>
-        public static readonly DependencyProperty CloseCommandProperty = DependencyProperty.Register("ColorCommand", typeof(System.Windows.Input.ICommand), typeof(MonitoringLineChart), new PropertyMetadata(null));
+        public static readonly DependencyProperty CloseCommandProperty = DependencyProperty.Register("CloseCommand", typeof(System.Windows.Input.ICommand), typeof(MonitoringLineChart), new PropertyMetadata(null));
  #endregion
     }
 }

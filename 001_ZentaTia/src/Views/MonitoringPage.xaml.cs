@@ -116,6 +116,8 @@ namespace ZentaTia.Views {
             // Checkboxes are built only here, from the charts of the card selected first. Later
             // selections go through ChangeCardToVisibility and do not rebuild them.
             model.CheckBoxes = model.SetupCheckBoxes(model.GroupLineCharts.Where(i => i.DeviceID == selectedCard.DeviceID).ToList());
+            // The saved choice may hide every chart, which the "no charts" text then tells.
+            model.IsChartAllHidden(model.GroupLineCharts);
 
             // Every card's charts go into the panel. Collapsed ones take no space in the
             // WrapPanel.
