@@ -1,5 +1,8 @@
+using System;
 using System.Globalization;
+using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Interop;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Win32;
@@ -17,6 +20,15 @@ namespace ZentaTia
     /// </summary>
     public partial class App : Application
     {
+        private const int WM_HOTKEY = 0x0312;
+        private const int HotkeyId = 1;
+
+        [DllImport("user32.dll")]
+        private static extern bool RegisterHotKey(IntPtr hWnd, int id, uint fsModifiers, uint vk);
+
+        [DllImport("user32.dll")]
+        private static extern bool UnregisterHotKey(IntPtr hWnd, int id);
+
         private void OnStartup(object sender, StartupEventArgs e)
         {
             PredatorVGAUtil.Logger.Init("PredatorBifrost");
@@ -43,6 +55,7 @@ namespace ZentaTia
             ServiceProvider.Host.Start();
 
             SystemEvents.PowerModeChanged += OnPowerModeChanged;
+            ComponentDispatcher.ThreadPreprocessMessage += OnThreadMessage;
 
             MainWindow = new MainWindow { DataContext = MainWindowViewModel.Instance };
             MainWindow.Show();
@@ -57,6 +70,40 @@ namespace ZentaTia
             else if (e.Mode == PowerModes.Resume)
             {
                 DisplayCardModel.PowerResume();
+            }
+        }
+
+        /// <summary>
+        /// Registers the system-wide OSD hotkey stored in the OSD settings as "modifier,key"
+        /// (Windows virtual-key codes: 17 Ctrl, 164 Alt, 160 Shift), replacing the previous one.
+        /// It belongs to this thread, whose message loop hands it to OnThreadMessage.
+        /// </summary>
+        public void SetupHotkeyCombination()
+        {
+            string[] hotkey = AppConfigModel.GlobalSettings.OSDSettings.Hotkey.Split(',');
+            uint modifier;
+            switch (hotkey[0])
+            {
+                case "164":
+                    modifier = 0x0001; // MOD_ALT
+                    break;
+                case "160":
+                    modifier = 0x0004; // MOD_SHIFT
+                    break;
+                default:
+                    modifier = 0x0002; // MOD_CONTROL
+                    break;
+            }
+            UnregisterHotKey(IntPtr.Zero, HotkeyId);
+            RegisterHotKey(IntPtr.Zero, HotkeyId, modifier, uint.Parse(hotkey[1]));
+        }
+
+        private void OnThreadMessage(ref MSG msg, ref bool handled)
+        {
+            if (msg.message == WM_HOTKEY && (int)msg.wParam == HotkeyId)
+            {
+                OsdInfoSender.Manager.TriggerOSDVisiblity();
+                handled = true;
             }
         }
 

@@ -55,14 +55,15 @@ namespace ZentaTia.Utilities
         }
 
         /// <summary>
-        /// A faulted channel cannot be reused, so it is aborted and replaced. The new channel has
-        /// no event handlers attached, so a second fault is not recovered.
+        /// A faulted channel cannot be reused, so it is aborted and replaced by one that is
+        /// recovered the same way, so the sender reaches an OSD program started later.
         /// </summary>
         void UserControl1_Faulted(object sender, EventArgs e)
         {
             Console.WriteLine("Faulted");
             ((ICommunicationObject)sender).Abort();
             service = factory.CreateChannel();
+            ((ICommunicationObject)service).Faulted += UserControl1_Faulted;
         }
 
         void UserControl1_Closed(object sender, EventArgs e)
@@ -159,8 +160,7 @@ namespace ZentaTia.Utilities
         }
 
         /// <summary>
-        /// Writes the requested state. When the key does not exist yet it is created with "0", even
-        /// if show is true.
+        /// Writes the requested state, creating the key when it does not exist yet.
         /// </summary>
         public void forceSetShowHideOSDKey(bool show)
         {
@@ -185,7 +185,7 @@ namespace ZentaTia.Utilities
                     {
                         using (RegistryKey newKey = Registry.CurrentUser.CreateSubKey(path, true))
                         {
-                            newKey.SetValue("ShowOSD", "0");
+                            newKey.SetValue("ShowOSD", show ? "1" : "0");
                             newKey.Close();
                         }
                     }

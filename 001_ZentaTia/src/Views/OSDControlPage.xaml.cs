@@ -100,6 +100,7 @@ namespace ZentaTia.Views
             }
             // Runs on the UI thread once a second and resends every value each time. A change
             // reaches the overlay within about a second even if a single send is lost.
+            OsdInfoSender.Manager.EnableOSD(this.osdSettings.OnScreen);
             OsdInfoSender.Manager.SendOSDGraphicData(this.GetGarphicData());
             OsdInfoSender.Manager.SendOSDItemsVisibility(this.infoPanelVisibilities);
             OsdInfoSender.Manager.SendOSDBgOpacity(this.osdSettings.BackgroundOpacity);
@@ -467,22 +468,26 @@ namespace ZentaTia.Views
                     // this same model's brush, and the timer reads the brush on each tick.
                     ReadingColorModel.COLORBRUSH = (SolidColorBrush)btn.Background;
                     _colorPickerWin.OpenDialog<DialogResults>(ReadingColorModel, Application.Current.MainWindow);
+                    osdSettings.ReadingColor = ReadingColorModel.COLORBRUSH.Color;
                     break;
                 case "btnTitleColor":
                     TitleColorModel.COLORBRUSH = (SolidColorBrush)btn.Background;
                     _colorPickerWin.OpenDialog<DialogResults>(TitleColorModel, Application.Current.MainWindow);
+                    osdSettings.TitleColor = TitleColorModel.COLORBRUSH.Color;
                     break;
                 case "btnBackgroundColor":
                     BackgroundColorModel.COLORBRUSH = (SolidColorBrush)btn.Background;
                     _colorPickerWin.OpenDialog<DialogResults>(BackgroundColorModel, Application.Current.MainWindow);
+                    osdSettings.BackgroundColor = BackgroundColorModel.COLORBRUSH.Color;
                     break;
             }
             mainWin.showMask(false);
+            updateSettingsFile();
         }
 
         /// <summary>
-        /// The slider range 0 to 1 is the background opacity fraction. The file is saved on every
-        /// value change, so dragging saves many times.
+        /// The slider runs 0 to 100 over BackgroundOpacity, which the OSD divides by 100. The file
+        /// is saved on every value change, so dragging saves many times.
         /// </summary>
         private void opSliderValueChange(object sender, RoutedEventArgs e)
         {
