@@ -11,6 +11,7 @@ using ZentaTia.Models;
 using ZentaTia.Service;
 using ZentaTia.Utilities;
 using ZentaTia.ViewModel;
+using ZentaTia.Views;
 
 namespace ZentaTia
 {
@@ -58,7 +59,16 @@ namespace ZentaTia
             ComponentDispatcher.ThreadPreprocessMessage += OnThreadMessage;
 
             MainWindow = new MainWindow { DataContext = MainWindowViewModel.Instance };
+            if (AppConfigModel.GlobalSettings.AppSettings.StartUpWith == StartUpBehavior.Minimized)
+            {
+                MainWindow.WindowState = WindowState.Minimized;
+            }
             MainWindow.Show();
+
+            if (DisplayCardModel.DisplayCards.Count == 0)
+            {
+                new DialogService(typeof(WarnWindow)).OpenDialog(new WarnWindowViewModel(Strings.WARN_NODETECTED), MainWindow);
+            }
         }
 
         private void OnPowerModeChanged(object sender, PowerModeChangedEventArgs e)

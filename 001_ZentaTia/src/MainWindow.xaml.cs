@@ -55,6 +55,7 @@ namespace ZentaTia
             HomePage.SelectedDisplayCard(name);
             LightingPage.SelectVGACard(name);
             MonitoringPage.SelectedDisplayCard(name);
+            AppSettingsViewModel.Instance.LoadCurVGAInfo();
         }
     }
 }

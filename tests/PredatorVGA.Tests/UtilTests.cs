@@ -1,3 +1,4 @@
+using Microsoft.Win32;
 using PredatorVGAUtil;
 using Xunit;
 
@@ -17,6 +18,34 @@ namespace PredatorVGA.Tests
         public void CompareVersionsOrdersDottedNumericVersions(string a, string b, int expected)
         {
             Assert.Equal(expected, System.Math.Sign(Util.CompareVersions(a, b)));
+        }
+
+        [Theory]
+        [InlineData(null, false)]
+        [InlineData("0", false)]
+        [InlineData("1", true)]
+        public void SkipDisplayCardCheckingIsOnOnlyForOne(string value, bool expected)
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Alririo\ZentaTia"))
+            {
+                object before = key.GetValue("SkipDisplayCardChecking");
+                try
+                {
+                    if (value == null)
+                        key.DeleteValue("SkipDisplayCardChecking", false);
+                    else
+                        key.SetValue("SkipDisplayCardChecking", value);
+
+                    Assert.Equal(expected, Util.GetSkipDisplayCardChecking());
+                }
+                finally
+                {
+                    if (before == null)
+                        key.DeleteValue("SkipDisplayCardChecking", false);
+                    else
+                        key.SetValue("SkipDisplayCardChecking", before);
+                }
+            }
         }
     }
 }

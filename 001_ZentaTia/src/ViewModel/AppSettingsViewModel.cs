@@ -94,6 +94,8 @@ namespace ZentaTia.ViewModel
                     OnPropertyChanged("LCID");
                     // Writes to the shared settings and saves on every change.
                     AppConfigModel.GlobalSettings.AppSettings.LCID = _lcid;
+                    // The UI text follows the chosen language.
+                    i18n.TranslationSource.Instance.CurrentCulture = new System.Globalization.CultureInfo(_lcid);
                     // LastCheck is also raised so bindings re-read it after a language change.
                     OnPropertyChanged("LastCheck");
                     AppSettingsTool.Manager.SaveAppSettings();

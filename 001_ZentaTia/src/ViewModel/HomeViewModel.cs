@@ -140,6 +140,8 @@ namespace ZentaTia.ViewModel
             {
                 OnPropertyChanged("TemperatureOffset");
                 OnPropertyChanged("TEMPERATURE");
+                // The limit's range and value are shown in the unit too.
+                NotifyTemperatureParametersLoaded();
             }
         }
 
