@@ -30,6 +30,8 @@ namespace ZentaTia
         [DllImport("user32.dll")]
         private static extern bool UnregisterHotKey(IntPtr hWnd, int id);
 
+        private MainWindow _mainWindow;
+
         private void OnStartup(object sender, StartupEventArgs e)
         {
             PredatorVGAUtil.Logger.Init("PredatorBifrost");
@@ -58,7 +60,7 @@ namespace ZentaTia
             SystemEvents.PowerModeChanged += OnPowerModeChanged;
             ComponentDispatcher.ThreadPreprocessMessage += OnThreadMessage;
 
-            MainWindow = new MainWindow { DataContext = MainWindowViewModel.Instance };
+            MainWindow = _mainWindow = new MainWindow { DataContext = MainWindowViewModel.Instance };
             if (AppConfigModel.GlobalSettings.AppSettings.StartUpWith == StartUpBehavior.Minimized)
             {
                 MainWindow.WindowState = WindowState.Minimized;
@@ -122,7 +124,7 @@ namespace ZentaTia
             SystemEvents.PowerModeChanged -= OnPowerModeChanged;
             if (DisplayCardModel.DisplayCards.Count > 0)
             {
-                ((MainWindow)MainWindow).LightingPage.Close();
+                _mainWindow.LightingPage.Close();
             }
             AppSettingsTool.Manager.SaveAppSettings();
             ServiceProvider.Host.StopAsync().Wait();

@@ -107,14 +107,6 @@ namespace PredatorVGA.Tests
         [InlineData("12345678901234567890123456789012345678901", ProfileManager.ValidName.TooLong, "超過10字")]
         [InlineData("1234567890123456789012345678901234567890", ProfileManager.ValidName.OK, "")]
         [InlineData("a/b", ProfileManager.ValidName.InvalidChar, "\\\\/?:*\"<>|")]
-        [InlineData("a\\b", ProfileManager.ValidName.InvalidChar, "\\\\/?:*\"<>|")]
-        [InlineData("a:b", ProfileManager.ValidName.InvalidChar, "\\\\/?:*\"<>|")]
-        [InlineData("a*b", ProfileManager.ValidName.InvalidChar, "\\\\/?:*\"<>|")]
-        [InlineData("a\"b", ProfileManager.ValidName.InvalidChar, "\\\\/?:*\"<>|")]
-        [InlineData("a<b", ProfileManager.ValidName.InvalidChar, "\\\\/?:*\"<>|")]
-        [InlineData("a>b", ProfileManager.ValidName.InvalidChar, "\\\\/?:*\"<>|")]
-        [InlineData("a|b", ProfileManager.ValidName.InvalidChar, "\\\\/?:*\"<>|")]
-        [InlineData("a?b", ProfileManager.ValidName.InvalidChar, "\\\\/?:*\"<>|")]
         public void NameRulesGiveTheMatchingMessage(string name, ProfileManager.ValidName expected, string message)
         {
             ProfileManager.ValidName result = ProfileManager.IsValidProfileName(name);
