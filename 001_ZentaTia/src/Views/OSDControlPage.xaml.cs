@@ -57,6 +57,10 @@ namespace ZentaTia.Views
             syncPanelSizeOption();
             syncPositionOption();
 
+            if (osdSettings.OnScreen)
+            {
+                StartOSDProgram();
+            }
             if (!IsProcessRunning(AppPathUtility.PredatorVGAOSDName))
             {
                 isOSDRunning = false;
@@ -144,6 +148,18 @@ namespace ZentaTia.Views
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Starts the OSD program from this program's folder unless it already runs; it reads
+        /// ShowOSD when it starts and serves the pipe that OsdInfoSender sends to.
+        /// </summary>
+        private void StartOSDProgram()
+        {
+            if (!IsProcessRunning(AppPathUtility.PredatorVGAOSDName))
+            {
+                Process.Start(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppPathUtility.PredatorVGAOSDName + ".exe"));
+            }
         }
 
 
@@ -300,6 +316,10 @@ namespace ZentaTia.Views
             osdSettings.OnScreen = checkStatus;
             OsdInfoSender.Manager.EnableOSD(checkStatus);
             OsdInfoSender.Manager.forceSetShowHideOSDKey(checkStatus);
+            if (checkStatus)
+            {
+                StartOSDProgram();
+            }
             OsdInfoSender.Manager.forceShowHideOSD(checkStatus);
             updateSettingsFile();
         }
