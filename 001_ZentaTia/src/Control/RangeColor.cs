@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using ZentaTia.ViewModel;
 
 namespace ZentaTia.Control
 {
@@ -10,14 +10,12 @@ namespace ZentaTia.Control
     /// A colour for the part of a progress bar's value range from Start to End; a gradient range
     /// blends into the next range's colour.
     /// </summary>
-    public class RangeColor : INotifyPropertyChanged
+    public class RangeColor : ViewModelBase
     {
         private double _start;
         private double _end;
         private Color _color;
         private bool _isGradient;
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public double Start
         {
@@ -41,11 +39,6 @@ namespace ZentaTia.Control
         {
             get { return _isGradient; }
             set { _isGradient = value; OnPropertyChanged("IsGradient"); }
-        }
-
-        private void OnPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 
