@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -65,6 +66,28 @@ namespace PredatorVGA.Tests
             Assert.Equal(new[] { ProfileMode.Default, ProfileMode.Turbo, ProfileMode.Silent, ProfileMode.CustomUser }, defaults.List.Select(p => p.PFMode).ToArray());
             Assert.Equal(2700, defaults.List[1].CoreBoostClock);
             Assert.Equal(0.9, defaults.List[2].GPUVoltageLimit);
+        }
+
+        [Fact]
+        public void PresetsWrittenUnderACommaDecimalFormatLoadUnderAPointDecimalOne()
+        {
+            CultureInfo before = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                File.Delete(PresetsFile("default"));
+                ProfileManager.ProfileLists.Clear();
+                manager.init();
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                ProfileManager.ProfileLists.Clear();
+                manager.init();
+
+                Assert.Equal(0.9, ProfileManager.ProfileLists.Single().List[2].GPUVoltageLimit);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = before;
+            }
         }
 
         [Fact]

@@ -12,9 +12,9 @@ namespace ZentaTia.Control
         public object Convert(object value, Type targetType,
             object parameter, System.Globalization.CultureInfo culture)
         {
-            // Null returns false rather than a Visibility value.
+            // Null counts as false.
             if (value == null)
-                return false;
+                value = false;
 
             // bool.Parse throws for a parameter that is neither "true" nor "false".
             bool inverts = (parameter != null) && bool.Parse(parameter.ToString());

@@ -218,6 +218,7 @@ namespace ZentaTia.Control
             // them may be visible at a time.
             indeterminateProgressPath.Visibility = Visibility.Hidden;
             progressPath.Visibility = Visibility.Visible;
+            secondaryProgressPath.Visibility = Visibility.Visible;
             // The radii and centre must be recomputed before any geometry is built, because every
             // point below is derived from them.
             CalculateRadiusAndCenter();
@@ -241,9 +242,8 @@ namespace ZentaTia.Control
                 ApplyMultiProgressColors(RangeColors);
             }
 
-            // The secondary progress value is converted to a percentage here. AddVisual then
-            // applies CalculatePercentage to that result against Minimum and Maximum.
-            AddVisual(secondaryProgressPath, HelperClass.CalculatePercentage(SecondaryProgress, Minimum, Maximum), StartAngle, EndAngle, indicatorOuterCoefficient, indicatorInnerCoefficient);
+            // AddVisual converts the secondary progress value to a percentage of Minimum..Maximum.
+            AddVisual(secondaryProgressPath, SecondaryProgress, StartAngle, EndAngle, indicatorOuterCoefficient, indicatorInnerCoefficient);
             // The thumb is placed from the Thumb value, not from Progress.
             AddIndicatorVisual(thumb, indicatorOuterCoefficient, indicatorInnerCoefficient, Thumb);
             UpdateProgressContent();
@@ -281,7 +281,7 @@ namespace ZentaTia.Control
             if (double.IsInfinity(availableSize.Width) || secondaryProgressPath == null)
                 return;
 
-            AddVisual(secondaryProgressPath, HelperClass.CalculatePercentage(SecondaryProgress, Minimum, Maximum), StartAngle, EndAngle, indicatorOuterCoefficient, indicatorInnerCoefficient);
+            AddVisual(secondaryProgressPath, SecondaryProgress, StartAngle, EndAngle, indicatorOuterCoefficient, indicatorInnerCoefficient);
         }
 
         /// <summary>
@@ -291,7 +291,7 @@ namespace ZentaTia.Control
         {
             if (double.IsInfinity(availableSize.Width) || secondaryProgressPath == null)
                 return;
-            var endValue = HelperClass.CalculatePercentage(SecondaryProgress, Minimum, Maximum);
+            var endValue = SecondaryProgress;
             secondaryProgressPath.Fill = SecondaryProgressColor;
             AddVisual(secondaryProgressPath, endValue, StartAngle, EndAngle, indicatorOuterCoefficient, indicatorInnerCoefficient);
         }
@@ -348,7 +348,7 @@ namespace ZentaTia.Control
                 ClearVisual();
                 UpdateRangeColors();
             }
-            AddVisual(secondaryProgressPath, HelperClass.CalculatePercentage(SecondaryProgress, Minimum, Maximum), StartAngle, EndAngle, indicatorOuterCoefficient, indicatorInnerCoefficient);
+            AddVisual(secondaryProgressPath, SecondaryProgress, StartAngle, EndAngle, indicatorOuterCoefficient, indicatorInnerCoefficient);
             // A custom ProgressContent, or a hidden value, means the centre text does not depend
             // on Progress, so refreshing it is skipped.
             if (ProgressContent != null || !ShowProgressValue)
@@ -442,9 +442,9 @@ namespace ZentaTia.Control
                 var gapWidth = SegmentCount > 1 ? GapWidth : 0.0;
                 double rangeStart = 0.0;
                 double currentAngle = StartAngle;
-                // Converts value units to degrees over a full turn. With Minimum 0 and Maximum 100
-                // this is 3.6 degrees per unit.
-                var angleFactor = (360d / (Maximum - Minimum));
+                // Converts value units to degrees over the sweep. With Minimum 0, Maximum 100 and the
+                // default 360 degree sweep this is 3.6 degrees per unit.
+                var angleFactor = ((EndAngle - StartAngle) / (Maximum - Minimum));
                 var scaledMinimum = Math.Min(Minimum, 100);
                 // When EndAngle is below StartAngle the arc runs the other way, so the half-gap
                 // sign is flipped for each segment.
@@ -472,11 +472,10 @@ namespace ZentaTia.Control
                         color.Start = Math.Min(endValue, color.Start);
                         endValue = color.End;
                         var startOffset = color.Start - scaledMinimum;
-                        // Offsets at or below the scaled minimum map to angle 0 rather than to
-                        // StartAngle.
-                        var startAngle = startOffset > 0 ? (angleFactor * startOffset + StartAngle) : 0;
+                        // Offsets at or below the scaled minimum map to StartAngle.
+                        var startAngle = startOffset > 0 ? (angleFactor * startOffset + StartAngle) : StartAngle;
                         var endOffset = color.End - scaledMinimum;
-                        var endAngle = endOffset > 0 ? (angleFactor * endOffset + StartAngle) : 0;
+                        var endAngle = endOffset > 0 ? (angleFactor * endOffset + StartAngle) : StartAngle;
                         // A range is attached to this segment when its start or its end angle
                         // falls inside the segment's angle span.
                         if (startAngle < segment.EndAngle && startAngle >= segment.StartAngle || endAngle <= segment.EndAngle && endAngle > segment.StartAngle)
@@ -730,9 +729,9 @@ namespace ZentaTia.Control
             pathFlowData.Segments.Add(new PolyLineSegment(new[] { new Point(-4, -6), new Point(4, -6) }, false));
             pathgeoemtry.Figures.Add(pathFlowData);
             var matrix = new TransformGroup();
-            // The clamped value is divided by the range width. With Minimum 0, Maximum 100 and a
-            // value of 50 this gives 0.5.
-            var percentage = (Math.Min(Math.Max(value, Minimum), Maximum) / (Maximum - Minimum));
+            // The clamped value's offset from Minimum is divided by the range width. With Minimum 0,
+            // Maximum 100 and a value of 50 this gives 0.5.
+            var percentage = ((Math.Min(Math.Max(value, Minimum), Maximum) - Minimum) / (Maximum - Minimum));
             // Maps 0..1 onto a fixed 270 degree sweep starting at 90 degrees. For example, 0.5
             // gives 225 degrees, independent of StartAngle and EndAngle.
             var angle = (270 * percentage + 90);
@@ -779,7 +778,7 @@ namespace ZentaTia.Control
                 // The rounded corner takes at most a third of a segment's angle, so the two end
                 // curves cannot overlap within one segment.
                 var angleShiftCorner = segmentAngle / 3;
-                angleShift = radius > angleShiftCorner ? angleShiftCorner : radius;
+                angleShift = Math.Abs(radius) > Math.Abs(angleShiftCorner) ? angleShiftCorner : radius;
             }
             else
             {
@@ -998,7 +997,7 @@ namespace ZentaTia.Control
                                 var previousFillColor = previousColor.IsGradient ? GetGradientColor(previousColor, valueData, startValue) : new SolidColorBrush(previousColor.Color);
                                 var previousStartValueFactor = HelperClass.CalculatePercentage(Math.Max(previousColor.Start, segment.RangeStart), scaledMinimum, scaledMaximum);
                                 var previousEndValueFactor = HelperClass.CalculatePercentage(Math.Min(previousColor.End, segment.RangeEnd), scaledMinimum, scaledMaximum);
-                                AddRangePath(previousPath, previousStartValueFactor, previousEndValueFactor, previousFillColor, startGap, endGap);
+                                AddRangePath(previousPath, previousStartValueFactor, previousEndValueFactor, previousFillColor, j == 1 ? segment.ValidatedGapWidth : 0);
                                 pathAdded = true;
                             }
                         }
@@ -1011,10 +1010,10 @@ namespace ZentaTia.Control
                         {
                             var path = previousSegment.SegmentPaths[j];
                             var valueData = path.Tag as RangeColor;
-                            // The first range in a segment uses itself as its predecessor, so its
-                            // fill comes from its own gradient flag.
-                            var previousPath = j > 0 ? previousSegment.SegmentPaths[j - 1].Tag as RangeColor : valueData;
-                            var fillColor = previousPath.IsGradient ? GetGradientColor(previousPath, valueData, startValue) : new SolidColorBrush(valueData.Color);
+                            // Filled as in the pass above: a gradient blends into the next range of
+                            // the segment.
+                            var nextPath = j < previousSegment.SegmentPaths.Count - 1 ? previousSegment.SegmentPaths[j + 1].Tag as RangeColor : null;
+                            var fillColor = valueData.IsGradient ? GetGradientColor(valueData, nextPath, startValue) : new SolidColorBrush(valueData.Color);
                             var startGap = j == 0 ? previousSegment.ValidatedGapWidth : 0;
                             var endGap = j == previousSegment.SegmentPaths.Count - 1 ? previousSegment.ValidatedGapWidth : 0;
                             var startValueFactor = HelperClass.CalculatePercentage(Math.Max(valueData.Start, previousSegment.RangeStart), scaledMinimum, scaledMaximum);
@@ -1149,9 +1148,8 @@ namespace ZentaTia.Control
         {
             if (progressBarContentPresenter == null)
                 return;
-            // A TextBlock has no ContentPresenter.Content set, so this clearing does not change
-            // the shown text.
-            progressBarContentPresenter.ClearValue(ContentPresenter.ContentProperty);
+            // The old text is cleared; the branches below set the new one, if any.
+            progressBarContentPresenter.ClearValue(TextBlock.TextProperty);
             // The text is measured against the ring's diameter, so very long text wraps or clips
             // within the ring.
             var availableRadius = Math.Max(trackOuterCoefficient, trackInnerCoefficient);
@@ -1182,8 +1180,6 @@ namespace ZentaTia.Control
             }
 
             // Half the measured size is subtracted so the text's centre sits on the ring centre.
-            // When neither branch above runs, the offsets stay 0 and the old text is positioned at
-            // the centre point.
             Canvas.SetLeft(progressBarContentPresenter, actualCenter.X - hOffset);
             Canvas.SetTop(progressBarContentPresenter, actualCenter.Y - vOffset);
         }

@@ -167,13 +167,16 @@ namespace ZentaTia.Control
             var newhsv = Math.Round(_viewModel.HSVValue / 255d, 2);
             // The position is passed as a fraction of the wheel size.
             Color pixelColor = GetPixelColor(_bitmap, point.X / ColorWheel.Width, point.Y / ColorWheel.Height, out hslColor, newhsv);
+            // Points beyond the rim (saturation above 1) come back with alpha 0 and are ignored.
+            if (pixelColor.A == 0) return;
 
             SyncRGB(pixelColor.R, pixelColor.G, pixelColor.B);
             // The marker is placed from the sampled hue and saturation rather than from the RGB
             // result. It stays where clicked even at zero brightness, where the color is black.
             SetPickerPointPos(ColorWheel, hslColor);
             OnColorChanged(pixelColor);
-            SetLightMaxColor(pixelColor);
+            // The reference keeps the sampled hue at full brightness, which black would lose.
+            SetLightMaxColor(new HSVColor(hslColor.Hue, hslColor.Saturation, 1).Color);
         }
         public void OnDropPickerColor(object sender, MouseEventArgs e)
         {
@@ -189,9 +192,9 @@ namespace ZentaTia.Control
                 // ignored.
                 if (pixelColor.A == 0) return;
                 SyncRGB(pixelColor.R, pixelColor.G, pixelColor.B);
-                SetPickerPointPos(pixelColor);
+                SetPickerPointPos(ColorWheel, hslColor);
                 OnColorChanged(pixelColor);
-                SetLightMaxColor(pixelColor);
+                SetLightMaxColor(new HSVColor(hslColor.Hue, hslColor.Saturation, 1).Color);
             }
         }
 
@@ -397,10 +400,10 @@ namespace ZentaTia.Control
 
             var contextMenu = (ContextMenu)((MenuItem)sender).Parent;
             var element1 = (System.Windows.Shapes.Ellipse)contextMenu.PlacementTarget;
-            // Color.ToString gives the same "#AARRGGBB" text that Click_Add stores, so Remove
-            // finds the entry. Only the first match is removed.
+            // Color.ToString gives the same "#AARRGGBB" text that Click_Add stores, so RemoveAll
+            // finds every entry of it.
             string colorValue = ((element1.Fill) as SolidColorBrush).Color.ToString();
-            _viewModel.UserCustomColors.Remove(colorValue);
+            _viewModel.UserCustomColors.RemoveAll(c => c == colorValue);
             ColorContainer.Children.Remove(element1);
             // Writes the list back to settings and saves right away.
             _viewModel.Settings.UserCustomColorModel.CustomColors = _viewModel.UserCustomColors;
@@ -409,8 +412,9 @@ namespace ZentaTia.Control
         private void Click_Add(object sender, RoutedEventArgs e)
         {
             var color = _viewModel.SelectedColor;
-            // The string is appended even when the color is already shown. In that case
-            // AddUserCustomColor only moves the existing swatch to the front.
+            // A color already shown moves to the end of the list, as AddUserCustomColor moves its
+            // swatch to the front, so the list and the swatches stay one for one.
+            _viewModel.UserCustomColors.Remove(color.ToString());
             _viewModel.UserCustomColors.Add(color.ToString());
             AddUserCustomColor(color);
             ListUserCustomColor();

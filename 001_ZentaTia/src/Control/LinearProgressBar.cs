@@ -88,7 +88,7 @@ namespace ZentaTia.Control
             maximumWidth = PercentageToWidth(HelperClass.CalculatePercentage(SecondaryProgress, Minimum, Maximum));
             // The count is rounded up, so a partial final segment is still drawn, clipped to the
             // remaining width.
-            CreateSegments(CalculateSegmentCount(maximumWidth, segmentWidth), ref secondaryProgressSegments, SecondaryProgressColor, IndicatorPadding);
+            CreateSegments(CalculateSegmentCount(maximumWidth, segmentWidth + GapWidth), ref secondaryProgressSegments, SecondaryProgressColor, IndicatorPadding);
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace ZentaTia.Control
             if (segmentWidth.Equals(0) || Double.IsInfinity(availableSize.Width))
                 return;
             maximumWidth = PercentageToWidth(HelperClass.CalculatePercentage(Progress, Minimum, Maximum));
-            CreateSegments(CalculateSegmentCount(maximumWidth, segmentWidth), ref progressSegments, ProgressColor, IndicatorPadding, true);
+            CreateSegments(CalculateSegmentCount(maximumWidth, segmentWidth + GapWidth), ref progressSegments, ProgressColor, IndicatorPadding, true);
         }
 
         /// <summary>
@@ -256,7 +256,8 @@ namespace ZentaTia.Control
 
             if (!Double.IsInfinity(availableSize.Width) && !Double.IsInfinity(availableSize.Height))
                 Refresh();
-            return this.availableSize;
+            // An unbounded width, as in a horizontal StackPanel, asks for no width of its own.
+            return new Size(Double.IsInfinity(availableSize.Width) ? 0 : availableSize.Width, this.availableSize.Height);
         }
         #endregion
 
@@ -291,11 +292,13 @@ namespace ZentaTia.Control
             foreach (Shape seg in progressSegments)
             {
                 var segEnd = segStart + segRange;
-                // A segment matches if either condition holds, so most segments pass this test.
-                if (segStart >= rangeColor.Start || segEnd <= rangeColor.End)
+                // A segment matches when it overlaps the range.
+                if (segStart < rangeColor.End && segEnd > rangeColor.Start)
                 {
                     var gradientBrush = seg.Fill as LinearGradientBrush;
-                    gradientBrush.GradientStops.Remove(gradientBrush.GradientStops.FirstOrDefault(t => t.Color == rangeColor.Color));
+                    // A solid range added a closing stop as well as its start stop.
+                    foreach (var stop in gradientBrush.GradientStops.Where(t => t.Color == rangeColor.Color).ToList())
+                        gradientBrush.GradientStops.Remove(stop);
                 }
                 segStart = segEnd;
             }
@@ -303,12 +306,16 @@ namespace ZentaTia.Control
 
         private void AddNewRangeColor(RangeColor rangeColor, double segStart, double segRange)
         {
+            rangeColor.PropertyChanged -= RangeColorPropertyChanged;
+            rangeColor.PropertyChanged += RangeColorPropertyChanged;
             foreach (Shape seg in progressSegments)
             {
                 var segEnd = segStart + segRange;
-                if (segStart >= rangeColor.Start || segEnd <= rangeColor.End)
+                if (segStart < rangeColor.End && segEnd > rangeColor.Start)
                 {
-                    var gradientBrush = seg.Fill as LinearGradientBrush;
+                    // A segment filled solid while no range was set gets a gradient brush again.
+                    var gradientBrush = seg.Fill as LinearGradientBrush ?? new LinearGradientBrush { StartPoint = startPoint, EndPoint = endPoint };
+                    seg.Fill = gradientBrush;
                     RangeColorToGradientBrush(rangeColor, segStart, segEnd, gradientBrush);
                 }
                 segStart = segEnd;
@@ -334,6 +341,7 @@ namespace ZentaTia.Control
                     ChangeRange(rangeColor, rangeColor.End, segStart, eachSegWidth);
                     break;
                 case "IsGradient":
+                    RemoveRangeColor(rangeColor, segStart, eachSegWidth);
                     AddNewRangeColor(rangeColor, segStart, eachSegWidth);
                     break;
             }
@@ -344,18 +352,15 @@ namespace ZentaTia.Control
             foreach (Shape seg in progressSegments)
             {
                 var segEnd = segStart + segRange;
-                if (segStart >= rangeColor.Start || segEnd <= rangeColor.End)
+                if (segStart < rangeColor.End && segEnd > rangeColor.Start)
                 {
                     var gradientBrush = seg.Fill as LinearGradientBrush;
 
-                    foreach (GradientStop stop in gradientBrush.GradientStops)
-                    {
-                        // The stop offset is the range boundary given as a fraction of this
-                        // segment's span.
-                        var value = HelperClass.CalculatePercentage(rangeOffset, segStart, segEnd) / 100;
-                        var offset = rangeColor.IsGradient ? value : value - offsetGap;
-                        stop.Offset = offset;
-                    }
+                    // Only this range's own stops move: they are replaced by stops at its new
+                    // boundaries, given as fractions of this segment's span.
+                    foreach (var stop in gradientBrush.GradientStops.Where(t => t.Color == rangeColor.Color).ToList())
+                        gradientBrush.GradientStops.Remove(stop);
+                    RangeColorToGradientBrush(rangeColor, segStart, segEnd, gradientBrush);
                 }
                 segStart = segEnd;
             }
@@ -366,10 +371,14 @@ namespace ZentaTia.Control
             foreach (Shape seg in progressSegments)
             {
                 var segEnd = segStart + segRange;
-                if (segStart >= rangeColor.Start || segEnd <= rangeColor.End)
+                if (segStart < rangeColor.End && segEnd > rangeColor.Start)
                 {
                     var gradientBrush = seg.Fill as LinearGradientBrush;
-                    foreach (GradientStop stop in gradientBrush.GradientStops)
+                    // This range's stops are the ones at its boundaries, as RangeColorToGradientBrush
+                    // placed them.
+                    var start = HelperClass.CalculatePercentage(Math.Max(segStart, rangeColor.Start), segStart, segEnd) / 100;
+                    var end = HelperClass.CalculatePercentage(Math.Min(segEnd, rangeColor.End), segStart, segEnd) / 100 - offsetGap;
+                    foreach (GradientStop stop in gradientBrush.GradientStops.Where(t => t.Offset == start || !rangeColor.IsGradient && t.Offset == end).ToList())
                     {
                         stop.Color = rangeColor.Color;
                     }
@@ -520,6 +529,7 @@ namespace ZentaTia.Control
                     RemoveRangeColor(e.OldItems[0] as RangeColor, segStart, eachSegWidth);
                     break;
                 case NotifyCollectionChangedAction.Replace:
+                    RemoveRangeColor(e.OldItems[0] as RangeColor, segStart, eachSegWidth);
                     AddNewRangeColor(e.NewItems[0] as RangeColor, segStart, eachSegWidth);
                     break;
                 case NotifyCollectionChangedAction.Reset:

@@ -15,11 +15,12 @@ namespace ZentaTia.Control
         public LinearSliderBar()
         {
             InitializeComponent();
-            // The control makes its own view model its DataContext. The property callbacks below
-            // reach it only through DataContext and skip forwarding while it is null.
+            // The control's own view model is the DataContext of its inner grid only, so bindings
+            // set on the control by a parent still resolve against the parent's DataContext. The
+            // property callbacks below reach the view model through the field.
             model = new LinearSliderBarViewModel();
             // Load the view model as the data context
-            this.DataContext = model;
+            LayoutRoot.DataContext = model;
         }
 
         /// <summary>
@@ -125,7 +126,7 @@ namespace ZentaTia.Control
 
         private static void OnMinimumChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            LinearSliderBarViewModel viewModel = (LinearSliderBarViewModel)((LinearSliderBar)obj).DataContext;
+            LinearSliderBarViewModel viewModel = ((LinearSliderBar)obj).model;
 
             if (viewModel != null)
             {
@@ -135,7 +136,7 @@ namespace ZentaTia.Control
 
         private static void OnMaximumChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            LinearSliderBarViewModel viewModel = (LinearSliderBarViewModel)((LinearSliderBar)obj).DataContext;
+            LinearSliderBarViewModel viewModel = ((LinearSliderBar)obj).model;
             if (viewModel != null)
             {
                 viewModel.MaximumValue = (double)e.NewValue;
@@ -144,7 +145,7 @@ namespace ZentaTia.Control
 
         private static void OnIncreaseChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            LinearSliderBarViewModel viewModel = (LinearSliderBarViewModel)((LinearSliderBar)obj).DataContext;
+            LinearSliderBarViewModel viewModel = ((LinearSliderBar)obj).model;
             if (viewModel != null)
             {
                 viewModel.IncreaseValue = (double)e.NewValue;
@@ -154,7 +155,7 @@ namespace ZentaTia.Control
 
         private static void OnEditingChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            LinearSliderBarViewModel viewModel = (LinearSliderBarViewModel)((LinearSliderBar)obj).DataContext;
+            LinearSliderBarViewModel viewModel = ((LinearSliderBar)obj).model;
             if (viewModel != null)
             {
                 viewModel.ProgressIsEditing = (bool)e.NewValue;
@@ -165,7 +166,7 @@ namespace ZentaTia.Control
         private static void OnValueChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             LinearSliderBar linearSliderBar = (LinearSliderBar)obj;
-            if ((LinearSliderBarViewModel)linearSliderBar.DataContext != null)
+            if (linearSliderBar.model != null)
             {
                 linearSliderBar.ProgressValue = (double)e.NewValue;
             }

@@ -17,8 +17,8 @@ namespace ZentaTia.Control
 
         /// <summary>
         /// Parses the text only as a test, and valid input goes back unchanged. Non-numeric text
-        /// becomes 0 and text too large for a byte becomes 255. Any other error leaves the value as
-        /// it came.
+        /// becomes 0, a negative number 0 and text too large for a byte 255. Any other error leaves
+        /// the value as it came.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -34,7 +34,7 @@ namespace ZentaTia.Control
             catch (OverflowException ex)
             {
                 Console.WriteLine(ex.Message);
-                value = 255;
+                value = ((string)value).TrimStart().StartsWith("-") ? 0 : 255;
                 return value;
             }
             catch (Exception ex)

@@ -155,6 +155,7 @@ namespace ZentaTia.Models
         public static void LoadDisplayCards()
         {
 
+            cpuCounter?.Dispose();
             cpuCounter = new PerformanceCounter(
                 "Processor Information",
                 "% Processor Utility",
@@ -164,12 +165,18 @@ namespace ZentaTia.Models
             cpuCounter.NextValue();
             lastCpuTime = DateTime.Now;
 
-            // Only terminates when cards were loaded before; with an empty list a previous
-            // controller, if any, is replaced without Terminate.
-            if (_dispcards != null && _dispcards.Count > 0)
+            // A previous controller is terminated, whether or not it found cards.
+            if (_VgaControl != null)
             {
                 _dispcards.Clear();
                 _VgaControl.Terminate();
+            }
+
+            // Settings without a lighting section get the defaults before the controller reads
+            // AccessI2CHardware from them.
+            if (AppConfigModel.GlobalSettings.PulsarLightSettings == null)
+            {
+                AppConfigModel.GlobalSettings.PulsarLightSettings = new PulsarLightingSettingsModel();
             }
 
             _VgaControl = new CVGAControl((AppConfigModel.GlobalSettings.PulsarLightSettings.AccessI2CHardware));
@@ -230,13 +237,6 @@ namespace ZentaTia.Models
                         AppConfigModel.GlobalSettings.HomeSettings.OverClockingId.Add(string.Empty);
                     }
                 }
-
-                if (AppConfigModel.GlobalSettings.PulsarLightSettings == null)
-                {
-                    AppConfigModel.GlobalSettings.PulsarLightSettings = new PulsarLightingSettingsModel();
-                }
-
-
 
                 // Same per-card alignment for lighting profile ids.
                 if (AppConfigModel.GlobalSettings.PulsarLightSettings.LightingProfileId.Count > _dispcards.Count)
@@ -351,6 +351,13 @@ namespace ZentaTia.Models
 
                     lastCpuTime = DateTime.Now;
                     lastCpuUsage = gpuinfo.CPUUSAGE;
+                }
+                else
+                {
+                    // A reading over a longer gap is not used, but it starts a new sample, so the
+                    // next call reads the CPU usage again.
+                    cpuCounter.NextValue();
+                    lastCpuTime = DateTime.Now;
                 }
             }
         }
@@ -492,8 +499,7 @@ namespace ZentaTia.Models
 
         #region LED Effect
         /// <summary>
-        /// Reuses and refills one shared collection, so any view bound to it sees the new list;
-        /// SetEffect logs names from it by index.
+        /// Reuses and refills one shared collection, so any view bound to it sees the new list.
         /// </summary>
         public static ObservableCollection<string> GetEffectList(AreaType area)
         {
@@ -530,6 +536,20 @@ namespace ZentaTia.Models
         public static string GetEffectName(AreaType area, int nEffect)
         {
             return CVGAControl.GetEffectName((int)area, nEffect);
+        }
+
+        /// <summary>
+        /// Index of the named effect in the area's own list, or -1 when the area has no such effect.
+        /// </summary>
+        public static int GetEffectIndex(AreaType area, string effectName)
+        {
+            int effectCount = CVGAControl.GetNumOfEffects((int)area);
+            for (int i = 0; i < effectCount; i++)
+            {
+                if (CVGAControl.GetEffectName((int)area, i) == effectName)
+                    return i;
+            }
+            return -1;
         }
 
         public static int GetEffectOptionTypes(AreaType area, int nEffect)
@@ -599,9 +619,7 @@ namespace ZentaTia.Models
 
             if (_VgaControl != null && nEffect >= 0)
             {
-                // Indexes _currentEffects, so GetEffectList for this area must have filled it, or
-                // this throws.
-                Log.Logger.Information("Select Effect: {0}, Color {1}", _currentEffects[nEffect], Color);
+                Log.Logger.Information("Select Effect: {0}, Color {1}", GetEffectName(area, nEffect), Color);
 
                 int optionType = GetEffectOptionTypes(area, nEffect);
                 // Type 0 when the effect takes a user colour, otherwise 1.

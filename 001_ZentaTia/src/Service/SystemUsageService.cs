@@ -33,6 +33,13 @@ namespace ZentaTia.Service
                     try
                     {
                         if (GPUInformationHandler != null) GPUInformationHandler(this, new GPUInformationModel());
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    // A failing listener still waits out the interval, so the loop does not spin.
+                    try
+                    {
                         // The interval is read again on every pass, so a changed LOGFrequency
                         // applies from the next wait.
                         await Task.Delay(AppConfigModel.GlobalSettings.AppSettings.LOGFrequency * 1000, stoppingToken);

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
+using System.Globalization;
 using System.Windows;
 using System.Xml.Linq;
 using System.IO;
@@ -118,9 +119,9 @@ namespace ZentaTia.Utilities
                 row.Add(new XElement("PFMode", PFMode.ToString("G")));                
                 row.Add(new XElement("CoreBoostClock", CoreBoostClock.ToString()));
                 row.Add(new XElement("MEMBoostClock", MEMBoostClock.ToString()));
-                // The "G" format and later double.Parse both use the current culture, so a file
-                // written under a comma-decimal culture reads back only under a matching one.
-                row.Add(new XElement("GPUVoltageLimit", GPUVoltageLimit.ToString("G")));
+                // Written with a decimal point whatever the culture, so the file reads back the
+                // same after the user's number format changes.
+                row.Add(new XElement("GPUVoltageLimit", GPUVoltageLimit.ToString("G", CultureInfo.InvariantCulture)));
                 row.Add(new XElement("PowerLimit", PowerLimit.ToString()));
                 row.Add(new XElement("TemperatureLimit", TemperatureLimit.ToString()));
                 row.Add(new XElement("TemperatureScale", TemperatureScale.ToString("G")));
@@ -197,7 +198,8 @@ namespace ZentaTia.Utilities
                         PFMode = (ProfileMode)Enum.Parse(typeof(ProfileMode), item.Element("PFMode")?.Value),
                         CoreBoostClock = int.Parse(item.Element("CoreBoostClock")?.Value),
                         MEMBoostClock = int.Parse(item.Element("MEMBoostClock")?.Value),
-                        GPUVoltageLimit = double.Parse(item.Element("GPUVoltageLimit")?.Value),
+                        // Files written before under a comma-decimal culture hold a comma.
+                        GPUVoltageLimit = double.Parse(item.Element("GPUVoltageLimit")?.Value.Replace(',', '.'), CultureInfo.InvariantCulture),
                         PowerLimit = int.Parse(item.Element("PowerLimit")?.Value),
                         TemperatureLimit = int.Parse(item.Element("TemperatureLimit")?.Value),
                         TemperatureScale = (Temperature_Scale)Enum.Parse(typeof(Temperature_Scale), item.Element("TemperatureScale")?.Value),
@@ -427,7 +429,7 @@ namespace ZentaTia.Utilities
                         new XElement("PFMode", item.PFMode.ToString("G")),
                         new XElement("CoreBoostClock", item.CoreBoostClock.ToString()),
                         new XElement("MEMBoostClock", item.MEMBoostClock.ToString()),
-                        new XElement("GPUVoltageLimit", item.GPUVoltageLimit.ToString("G")),
+                        new XElement("GPUVoltageLimit", item.GPUVoltageLimit.ToString("G", CultureInfo.InvariantCulture)),
                         new XElement("PowerLimit", item.PowerLimit.ToString()),
                         new XElement("TemperatureLimit", item.TemperatureLimit.ToString()),
                         new XElement("TemperatureScale", item.TemperatureScale.ToString("G")),

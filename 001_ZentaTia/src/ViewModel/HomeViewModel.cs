@@ -968,13 +968,13 @@ namespace ZentaTia.ViewModel
                     }
                 }
 
-                // Direct field writes of the profile's temperature and voltage, whose
-                // notifications come from the call below.
-                UserProfileModel currentProfile = ProfileManager.Current.List.Where(item => item.ProfileName == CURRENTPROFILEID).FirstOrDefault();
+                // Direct field write of the profile's temperature, whose notification comes from the
+                // call below.
+                UserProfileModel currentProfile = ProfileManager.Current?.List.Where(item => item.ProfileName == CURRENTPROFILEID).FirstOrDefault();
                 if (currentProfile != null)
                 {
                     _temperatureLimitValue = currentProfile.TemperatureLimit;
-                    _gpuVoltageLimitValue = currentProfile.GPUVoltageLimit * 1000;
+                    GPUVoltageLimitValue = currentProfile.GPUVoltageLimit * 1000;
                     FANSPEEDOPTION = currentProfile.FanSpeedOption;
                     FROSTBLADE = currentProfile.FrostBlade;
                     AEROBLADE = currentProfile.AeroBlade;
@@ -1015,7 +1015,7 @@ namespace ZentaTia.ViewModel
                 }
 
                 CURRENTPROFILE.AeroBlade = AEROBLADE;
-                CURRENTPROFILE.FrostBlade = AEROBLADE;
+                CURRENTPROFILE.FrostBlade = FROSTBLADE;
 
                 // Only a dirty profile is pushed to the card; when nothing changed, nothing is
                 // sent.
@@ -1043,6 +1043,7 @@ namespace ZentaTia.ViewModel
                 PowerLimitValue = CURRENTPROFILE.PowerLimit;
                 _temperatureLimitValue = CURRENTPROFILE.TemperatureLimit;//don't use TemperatureLimitValue it will convert the unit
                 OnPropertyChanged("TemperatureLimitValue");
+                OnPropertyChanged("TemperatureOffset");
                 FANSPEEDOPTION = CURRENTPROFILE.FanSpeedOption;
 
                 AEROBLADE = CURRENTPROFILE.AeroBlade;

@@ -919,8 +919,8 @@ namespace ZentaTia.ViewModel
 
         /// <summary>
         /// Sends the current area's settings to the card. During a profile load or a leave from
-        /// sync mode, it first resends each of the other zones from the profile. IndexOf gives -1
-        /// when a stored effect name is not in the current area's list.
+        /// sync mode, it first resends each of the other zones from the profile. GetEffectIndex gives
+        /// -1 when a stored effect name is not in that zone's list.
         /// </summary>
         private void SetEffect()
         {
@@ -931,21 +931,21 @@ namespace ZentaTia.ViewModel
                     if(_area!= DisplayCardModel.AreaType.Logo)
                     {
                         int logoIndex = ConvertArea(DisplayCardModel.AreaType.Logo);
-                        int logoEffectIndex = EffectList.IndexOf(CURRENTPROFILE.Effect[logoIndex]);
+                        int logoEffectIndex = DisplayCardModel.GetEffectIndex(DisplayCardModel.AreaType.Logo, CURRENTPROFILE.Effect[logoIndex]);
                         DisplayCardModel.SetEffect(DisplayCardModel.AreaType.Logo, logoEffectIndex, CURRENTPROFILE.Brightness[logoIndex], CURRENTPROFILE.Speed[logoIndex], CURRENTPROFILE.Duration[logoIndex], CURRENTPROFILE.Direction[logoIndex],CURRENTPROFILE.EffectColor[logoIndex]);
                     }
 
                     if (_area != DisplayCardModel.AreaType.AeroBlade)
                     {
                         int aeroBladeIndex = ConvertArea(DisplayCardModel.AreaType.AeroBlade);
-                        int aeroBladeEffectIndex = EffectList.IndexOf(CURRENTPROFILE.Effect[aeroBladeIndex]);
+                        int aeroBladeEffectIndex = DisplayCardModel.GetEffectIndex(DisplayCardModel.AreaType.AeroBlade, CURRENTPROFILE.Effect[aeroBladeIndex]);
                         DisplayCardModel.SetEffect(DisplayCardModel.AreaType.AeroBlade, aeroBladeEffectIndex, CURRENTPROFILE.Brightness[aeroBladeIndex], CURRENTPROFILE.Speed[aeroBladeIndex], CURRENTPROFILE.Duration[aeroBladeIndex], CURRENTPROFILE.Direction[aeroBladeIndex], CURRENTPROFILE.EffectColor[aeroBladeIndex]);
                     }
 
                     if (_area != DisplayCardModel.AreaType.FrostBlade)
                     {
                         int frostBladeIndex = ConvertArea(DisplayCardModel.AreaType.FrostBlade);
-                        int frostBladeEffectIndex = EffectList.IndexOf(CURRENTPROFILE.Effect[frostBladeIndex]);
+                        int frostBladeEffectIndex = DisplayCardModel.GetEffectIndex(DisplayCardModel.AreaType.FrostBlade, CURRENTPROFILE.Effect[frostBladeIndex]);
                         DisplayCardModel.SetEffect(DisplayCardModel.AreaType.FrostBlade, frostBladeEffectIndex, CURRENTPROFILE.Brightness[frostBladeIndex], CURRENTPROFILE.Speed[frostBladeIndex], CURRENTPROFILE.Duration[frostBladeIndex], CURRENTPROFILE.Direction[frostBladeIndex], CURRENTPROFILE.EffectColor[frostBladeIndex]);
                     }
                 }

@@ -26,6 +26,7 @@ namespace ZentaTia.ViewModel
         public ProfileManagerViewModel(string title, bool isOCProfile, string curProfile) : base(title)
         {
             _isOCProfile = isOCProfile;
+            _maxLimit = isOCProfile ? ProfileManager.ProfileMaxCount : LightingProfileManager.ProfileMaxCount;
             _curProfile = curProfile;
             UpdateProfileList();
         }

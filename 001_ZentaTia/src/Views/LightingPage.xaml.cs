@@ -866,7 +866,7 @@ namespace ZentaTia.Views
 							speed,
 							duration1
 						);
-						SetupStoryboard(0, innerAnimation2, AreaAnimationBrush(area));
+						SetupStoryboard(story, innerAnimation2, AreaAnimationBrush(area));
 					}
 					break;
 				case DisplayCardModel.Effect.SequentialRainbow:
@@ -1022,9 +1022,9 @@ namespace ZentaTia.Views
 						{
 							DisplayCardModel.AreaType area = model.InverseConvertArea(local_area);
 							// local_area 1 to 3 indexes the profile's per-zone arrays. The stored
-							// effect is looked up in EffectList to get the index GetEffectID
-							// expects.
-							int eff_1 = model.EffectList.IndexOf(model.CURRENTPROFILE.Effect[local_area]);
+							// effect is looked up in that zone's own list to get the index
+							// GetEffectID expects.
+							int eff_1 = DisplayCardModel.GetEffectIndex(area, model.CURRENTPROFILE.Effect[local_area]);
 							DisplayCardModel.Effect eff1 = DisplayCardModel.GetEffectID(area, eff_1);
 							if (eff1 == DisplayCardModel.Effect.RainbowStack || eff1 == DisplayCardModel.Effect.Risen)
 							{
@@ -1410,7 +1410,7 @@ namespace ZentaTia.Views
 			for (int i = 0; i < areoBladeLEDs; i++)
 			{
 				string color_group = "color_areoblade_";
-				int object_scale = i < areoBladeLEDs/2 ? areoBladeLEDs/2-i : i;
+				int object_scale = i < areoBladeLEDs/2 ? areoBladeLEDs/2-1-i : i;
 				string name = string.Format("{0}brush_{1}", color_group, object_scale);
 				targetLEDNameRight[index] = name;
 				targetLEDNameLeft[totalLEDs - index - 1] = name;

@@ -68,9 +68,9 @@ namespace ZentaTia.Views
                 {
                     return ReturnValue((v * 5.0 / 9.0));
                 }
-                // A limit in a different unit is left unchanged here, so the target keeps its
-                // previous value.
-                return Binding.DoNothing;
+                // The limit comes from TemperatureLimitValue, which is already in the settings
+                // unit, so it passes through.
+                return ReturnValue(v);
             }
             else if (currentScale == Temperature_Scale.Fahrenheit)
             {
@@ -82,7 +82,7 @@ namespace ZentaTia.Views
                 {
                     return ReturnValue(v * 9.0 / 5.0);
                 }
-                return Binding.DoNothing;
+                return ReturnValue(v);
             }
 
             return ReturnValue(double.NaN);

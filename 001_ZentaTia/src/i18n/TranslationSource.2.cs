@@ -16,7 +16,7 @@ namespace ZentaTia.i18n
         {
             // A null property name tells WPF that every property changed, so all bindings to this
             // source refresh.
-            PropertyChanged(this, new PropertyChangedEventArgs(null));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(null));
         }
 
         public string Get(string key)
