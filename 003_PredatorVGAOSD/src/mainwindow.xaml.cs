@@ -140,8 +140,10 @@ namespace PredatorVGAOSD
         public void ReceiveNewPositionValue(string value)
         {
 
-            // WorkArea is the primary display minus the taskbar, so the right and bottom corners
-            // stay clear of it.
+            // WorkArea is the primary display minus the taskbar, so every corner is taken from it
+            // and stays clear of a taskbar on any side.
+            double screenLeft = SystemParameters.WorkArea.Left;
+            double screenTop = SystemParameters.WorkArea.Top;
             double screenWidth = SystemParameters.WorkArea.Width;
             double screenHeight = SystemParameters.WorkArea.Height;
 
@@ -151,23 +153,23 @@ namespace PredatorVGAOSD
             switch (value)
             {
                 case "LT":
-                    this.Left = this.paddingSpace;
-                    this.Top = this.paddingSpace;
+                    this.Left = screenLeft + this.paddingSpace;
+                    this.Top = screenTop + this.paddingSpace;
                     break;
 
                 case "RT":
-                    this.Left = screenWidth - this.Width - this.paddingSpace;
-                    this.Top = this.paddingSpace;
+                    this.Left = screenLeft + screenWidth - this.Width - this.paddingSpace;
+                    this.Top = screenTop + this.paddingSpace;
                     break;
 
                 case "LB":
-                    this.Left = this.paddingSpace;
-                    this.Top = screenHeight - this.Height - this.paddingSpace;
+                    this.Left = screenLeft + this.paddingSpace;
+                    this.Top = screenTop + screenHeight - this.Height - this.paddingSpace;
                     break;
 
                 case "RB":
-                    this.Left = screenWidth - this.Width - this.paddingSpace;
-                    this.Top = screenHeight - this.Height - this.paddingSpace;
+                    this.Left = screenLeft + screenWidth - this.Width - this.paddingSpace;
+                    this.Top = screenTop + screenHeight - this.Height - this.paddingSpace;
                     break;
 
                 default:
