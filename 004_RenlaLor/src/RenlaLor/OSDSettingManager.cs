@@ -468,7 +468,7 @@ namespace RenlaLor
 
         private void Timer_Click(object sender, EventArgs e)
         {
-            SYSTEMTIME = DateTime.Now.ToString("HH:mm:ss");
+            SYSTEMTIME = DateTime.Now.ToString("h:mm:ss tt");
         }
 
         private String _gpuUsageStr = "GPU Usage";
