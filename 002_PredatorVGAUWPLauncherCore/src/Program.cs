@@ -31,8 +31,7 @@ namespace PredatorVGAUWPLauncherCore
                 {
                     // Only the first .msi found beside the entry assembly is installed; any others
                     // are ignored.
-                    FileInfo msiFile = msiFiles[0];
-                    string msiPath = msiFile.FullName;
+                    string msiPath = msiFiles[0].FullName;
                     // /q runs msiexec with no UI and /L*V writes a verbose log named after this
                     // launcher's version into the shared log folder.
                     string arguments = string.Format("/i \"{0}\" /q  /L*V \"{1}\\HelperSetup-{2}.log\"", msiPath, AppPathUtility.LogFolder, currentVersion);
