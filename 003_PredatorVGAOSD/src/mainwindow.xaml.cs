@@ -65,7 +65,7 @@ namespace PredatorVGAOSD
             // The stored visibility is applied before the service opens, so it cannot overwrite a
             // client's first call.
             setupOriginalOSDVisibleStatus();
-            StartupWCFSerivce();
+            StartupWCFService();
 
             OSDSettingManager.Manager.ChangePosition += ReceiveNewPositionValue;
             OSDSettingManager.Manager.ChangePanelSize += ReceiveNewPanelSizeValue;
@@ -278,7 +278,7 @@ namespace PredatorVGAOSD
         // ############################
         // WCF Service Startup
         // ############################
-        private void StartupWCFSerivce()
+        private void StartupWCFService()
         {
             var strHostAddress = "net.pipe://localhost";
             Uri[] baseAddress = new Uri[1];

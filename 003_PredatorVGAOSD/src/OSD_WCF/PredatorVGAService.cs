@@ -122,8 +122,7 @@ namespace PredatorVGAOSD.OSD_WCF
         public void SetBgOpacity(int opacity)
         {
             // Takes a percentage with no clamping, so 75 becomes 0.75 and 150 becomes 1.5.
-            double OSDOpacity = ((double)opacity) / 100.0;
-            OSDSettingManager.Manager.OPACITY           = OSDOpacity;
+            OSDSettingManager.Manager.OPACITY           = opacity / 100.0;
         }
         public void SetReadingColor(string readingColorStr)
         {
