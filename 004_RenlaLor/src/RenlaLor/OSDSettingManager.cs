@@ -458,7 +458,7 @@ namespace RenlaLor
                 if (Timer == null)
                 {
                     Timer = new DispatcherTimer();
-                    Timer.Tick += _manager.Timer_Click;
+                    Timer.Tick += _manager.Timer_Tick;
                     Timer.Interval = new TimeSpan(0, 0, 1);
                     Timer.Start();
                 }
@@ -466,7 +466,7 @@ namespace RenlaLor
             }
         }
 
-        private void Timer_Click(object sender, EventArgs e)
+        private void Timer_Tick(object sender, EventArgs e)
         {
             SYSTEMTIME = DateTime.Now.ToString("h:mm:ss tt");
         }

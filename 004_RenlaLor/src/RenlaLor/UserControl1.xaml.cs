@@ -22,10 +22,10 @@ namespace RenlaLor
         {
             InitializeComponent();
             this.DataContext = model;
-            StartupWCFSerivce();
+            StartupWCFService();
         }
 
-        private void StartupWCFSerivce()
+        private void StartupWCFService()
         {
             string hostName = "net.pipe://localhost";
             m_Service = new ServiceHost(typeof(ZentaTiaService),
