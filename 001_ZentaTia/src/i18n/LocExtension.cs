@@ -29,14 +29,14 @@ namespace ZentaTia.i18n
         {
             if (control is DependencyObject d)
             {
-                var dRm = d.ReadLocalValue(Translation.ResourceManagerProperty);
-                if (dRm != DependencyProperty.UnsetValue)
+                var localValue = d.ReadLocalValue(Translation.ResourceManagerProperty);
+                if (localValue != DependencyProperty.UnsetValue)
                 {
-                    var dRm2 = dRm as ResourceManager;
-                    if (dRm2!=null)
+                    var resourceManager = localValue as ResourceManager;
+                    if (resourceManager!=null)
                     {
-                        TranslationSource.Instance.AddResourceManager(dRm2);
-                        return dRm2;
+                        TranslationSource.Instance.AddResourceManager(resourceManager);
+                        return resourceManager;
                     }
                 }
             }
