@@ -71,7 +71,7 @@ namespace ZentaTia.Utilities
             // Read profile mode to seed defaults
             foreach(var mode in Enum.GetNames(typeof(LightingProfileMode))){
                 // Create profile element
-                XElement zentaTiatEle = new XElement("profile",
+                XElement profileElement = new XElement("profile",
                     // add "name" attribute
                     new XAttribute("name", mode)
                 );
@@ -83,14 +83,6 @@ namespace ZentaTia.Utilities
 
                 // One call supplies the defaults that are copied into all four zones below.
                 DisplayCardModel.GetEffectDefault(DisplayCardModel.AreaType.All, 1, out int tSpeed, out int tDuration, out int tBrightness, out int tDirection, out System.Windows.Media.Color tColor);
-                System.Windows.Media.Color tSyncColor = tColor;
-                System.Windows.Media.Color tLogoColor = tColor;
-                System.Windows.Media.Color tAeroBladeColor = tColor;
-                System.Windows.Media.Color tFrostBladeColor = tColor;
-                int tBrightness1 = tBrightness;
-                int tSpeed1 = tSpeed;
-                int tDuration1 = tDuration;
-                int tDirection1 = tDirection;
 
                 // Stops the loop at "CustomUser", so that mode and any enum names after it get no
                 // template profile. The element already created for it is never added to the root.
@@ -98,29 +90,29 @@ namespace ZentaTia.Utilities
                     break;
                 // Append element to current profile
 
-                zentaTiatEle.Add(new XElement("PFMode", ((LightingProfileMode)tPFMode).ToString("G")));
-                zentaTiatEle.Add(new XElement("ZoneSync", tZoneSync.ToString().ToLowerInvariant()));
-                zentaTiatEle.Add(new XElement("ZoneSelect", tZoneSelect.ToString()));
-                zentaTiatEle.Add(new XElement("SyncColor", tSyncColor.ToString()));
-                zentaTiatEle.Add(new XElement("LogoColor", tLogoColor.ToString()));
-                zentaTiatEle.Add(new XElement("AeroBladeColor", tAeroBladeColor.ToString()));
-                zentaTiatEle.Add(new XElement("FrostBladeColor", tFrostBladeColor.ToString()));
-                zentaTiatEle.Add(new XElement("SyncEffect", tEffect));
-                zentaTiatEle.Add(new XElement("LogoEffect", tEffect));
-                zentaTiatEle.Add(new XElement("AeroBladeEffect", tEffect));
-                zentaTiatEle.Add(new XElement("FrostBladeEffect", tEffect));
+                profileElement.Add(new XElement("PFMode", tPFMode.ToString("G")));
+                profileElement.Add(new XElement("ZoneSync", tZoneSync.ToString().ToLowerInvariant()));
+                profileElement.Add(new XElement("ZoneSelect", tZoneSelect.ToString()));
+                profileElement.Add(new XElement("SyncColor", tColor.ToString()));
+                profileElement.Add(new XElement("LogoColor", tColor.ToString()));
+                profileElement.Add(new XElement("AeroBladeColor", tColor.ToString()));
+                profileElement.Add(new XElement("FrostBladeColor", tColor.ToString()));
+                profileElement.Add(new XElement("SyncEffect", tEffect));
+                profileElement.Add(new XElement("LogoEffect", tEffect));
+                profileElement.Add(new XElement("AeroBladeEffect", tEffect));
+                profileElement.Add(new XElement("FrostBladeEffect", tEffect));
                 // Writes four numbered copies, Brightness1..Brightness4 and so on. LoadProfiles
                 // reads exactly these names.
                 for (int i = 0; i < 4; i++)
                 {
-                    zentaTiatEle.Add(new XElement(string.Format("Brightness{0}", i + 1), tBrightness1.ToString()));
-                    zentaTiatEle.Add(new XElement(string.Format("Speed{0}", i + 1), tSpeed1.ToString()));
-                    zentaTiatEle.Add(new XElement(string.Format("Duration{0}", i + 1), tDuration1.ToString()));
-                    zentaTiatEle.Add(new XElement(string.Format("Direction{0}", i + 1), tDirection1.ToString()));
+                    profileElement.Add(new XElement(string.Format("Brightness{0}", i + 1), tBrightness.ToString()));
+                    profileElement.Add(new XElement(string.Format("Speed{0}", i + 1), tSpeed.ToString()));
+                    profileElement.Add(new XElement(string.Format("Duration{0}", i + 1), tDuration.ToString()));
+                    profileElement.Add(new XElement(string.Format("Direction{0}", i + 1), tDirection.ToString()));
                 }
 
                 // Append to root
-                doc.Root.Add(zentaTiatEle);
+                doc.Root.Add(profileElement);
                 result++;
             }
 
@@ -247,9 +239,7 @@ namespace ZentaTia.Utilities
         public bool CreateNewProfile(string strProfileName, UserLightingProfileModel currentProfile)
         {
             ProfileList<UserLightingProfileModel> cp = Current;
-            var item = new UserLightingProfileModel();
-
-            item = (UserLightingProfileModel)currentProfile.Clone();
+            var item = (UserLightingProfileModel)currentProfile.Clone();
             item.ProfileName = strProfileName;
             item.PFMode = LightingProfileMode.CustomUser;
             item.ZoneSync = true;
@@ -359,7 +349,7 @@ namespace ZentaTia.Utilities
         public void SelectVGACard(string strVGAName)
         {
             // Find profile in List from Name
-            var result = _profiles.Where(item => ((ProfileList<UserLightingProfileModel>)item).ListName == strVGAName);
+            var result = _profiles.Where(item => item.ListName == strVGAName);
             if (result.Count()==0)
             {
                 // use path to find profiles
@@ -380,7 +370,7 @@ namespace ZentaTia.Utilities
                 else{
                     LoadProfiles(profilepath, strVGAName);
                     // Update profile again
-                    result = _profiles.Where(item => ((ProfileList<UserLightingProfileModel>)item).ListName == strVGAName);
+                    result = _profiles.Where(item => item.ListName == strVGAName);
                     Current = result.First();
                     return;
                 }
@@ -413,7 +403,7 @@ namespace ZentaTia.Utilities
             XDocument doc = new XDocument(new XComment(string.Format("{0} profiles", profilename)),
                 new XElement("profiles", ""));
             // select the sameVGA profile
-            var VGAProfileList = _profiles.Where(item => ((ProfileList<UserLightingProfileModel>)item).ListName == profilename).ToList();
+            var VGAProfileList = _profiles.Where(item => item.ListName == profilename).ToList();
 
             if (VGAProfileList.Count > 0)
             {
@@ -430,32 +420,32 @@ namespace ZentaTia.Utilities
                 foreach (var profile in VGAProfileList.First().List)
                 {
                     // Create profile element
-                    XElement zentaTiatEle = new XElement("profile",
+                    XElement profileElement = new XElement("profile",
                         // add "name" attribute
                         new XAttribute("name", profile.ProfileName)
                     );
 
-                    zentaTiatEle.Add(new XElement("PFMode", ((LightingProfileMode)profile.PFMode).ToString("G")));
-                    zentaTiatEle.Add(new XElement("ZoneSync", profile.ZoneSync.ToString().ToLowerInvariant()));
-                    zentaTiatEle.Add(new XElement("ZoneSelect", profile.ZoneSelect.ToString()));
-                    zentaTiatEle.Add(new XElement("SyncColor", profile.EffectColor[0].ToString()));
-                    zentaTiatEle.Add(new XElement("LogoColor", profile.EffectColor[1].ToString()));
-                    zentaTiatEle.Add(new XElement("AeroBladeColor", profile.EffectColor[2].ToString()));
-                    zentaTiatEle.Add(new XElement("FrostBladeColor", profile.EffectColor[3].ToString()));
-                    zentaTiatEle.Add(new XElement("SyncEffect", profile.Effect[0]));
-                    zentaTiatEle.Add(new XElement("LogoEffect", profile.Effect[1]));
-                    zentaTiatEle.Add(new XElement("AeroBladeEffect", profile.Effect[2]));
-                    zentaTiatEle.Add(new XElement("FrostBladeEffect", profile.Effect[3]));
+                    profileElement.Add(new XElement("PFMode", profile.PFMode.ToString("G")));
+                    profileElement.Add(new XElement("ZoneSync", profile.ZoneSync.ToString().ToLowerInvariant()));
+                    profileElement.Add(new XElement("ZoneSelect", profile.ZoneSelect.ToString()));
+                    profileElement.Add(new XElement("SyncColor", profile.EffectColor[0].ToString()));
+                    profileElement.Add(new XElement("LogoColor", profile.EffectColor[1].ToString()));
+                    profileElement.Add(new XElement("AeroBladeColor", profile.EffectColor[2].ToString()));
+                    profileElement.Add(new XElement("FrostBladeColor", profile.EffectColor[3].ToString()));
+                    profileElement.Add(new XElement("SyncEffect", profile.Effect[0]));
+                    profileElement.Add(new XElement("LogoEffect", profile.Effect[1]));
+                    profileElement.Add(new XElement("AeroBladeEffect", profile.Effect[2]));
+                    profileElement.Add(new XElement("FrostBladeEffect", profile.Effect[3]));
                     for (int i = 0; i < 4; i++)
                     {
-                        zentaTiatEle.Add(new XElement(string.Format("Brightness{0}", i + 1), profile.Brightness[i].ToString()));
-                        zentaTiatEle.Add(new XElement(string.Format("Speed{0}", i + 1), profile.Speed[i].ToString()));
-                        zentaTiatEle.Add(new XElement(string.Format("Duration{0}", i + 1), profile.Duration[i].ToString()));
-                        zentaTiatEle.Add(new XElement(string.Format("Direction{0}", i + 1), profile.Direction[i].ToString()));
+                        profileElement.Add(new XElement(string.Format("Brightness{0}", i + 1), profile.Brightness[i].ToString()));
+                        profileElement.Add(new XElement(string.Format("Speed{0}", i + 1), profile.Speed[i].ToString()));
+                        profileElement.Add(new XElement(string.Format("Duration{0}", i + 1), profile.Duration[i].ToString()));
+                        profileElement.Add(new XElement(string.Format("Direction{0}", i + 1), profile.Direction[i].ToString()));
                     }
 
                     // Append to root
-                    doc.Root.Add(zentaTiatEle);
+                    doc.Root.Add(profileElement);
                 }
                 // Also called with the "Default" name, which writes Default_Light.xml, not
                 // lighting.xml.

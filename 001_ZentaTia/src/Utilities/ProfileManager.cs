@@ -229,8 +229,7 @@ namespace ZentaTia.Utilities
             {
                 if (!CheckProfileVersion(_pfpath)) CreateDefaultProfiles();
             }
-            int profileCount = LoadProfiles(_pfpath, "Default");
-            return profileCount;
+            return LoadProfiles(_pfpath, "Default");
         }
 
         /// <summary>
@@ -239,12 +238,11 @@ namespace ZentaTia.Utilities
         /// </summary>
         public bool CreateNewProfile(string strProfileName, UserProfileModel currentProfile)
         {
-            ProfileList<UserProfileModel> currentIndex = Current;
-            UserProfileModel profile = new UserProfileModel();
-            profile = currentProfile.Clone() as UserProfileModel;
+            ProfileList<UserProfileModel> currentList = Current;
+            UserProfileModel profile = currentProfile.Clone() as UserProfileModel;
             profile.ProfileName = strProfileName;
             profile.PFMode = ProfileMode.CustomUser;
-            currentIndex.List.Add(profile);
+            currentList.List.Add(profile);
             SaveProfiles();
             return true;
         }
@@ -254,12 +252,12 @@ namespace ZentaTia.Utilities
         /// </summary>
         public static bool DeleteProfile(string strProfileName)
         {
-            ProfileList<UserProfileModel> currentIndex = Current;
-            foreach (UserProfileModel profile in currentIndex.List)
+            ProfileList<UserProfileModel> currentList = Current;
+            foreach (UserProfileModel profile in currentList.List)
             {
                 if (profile.ProfileName == strProfileName)
                 {
-                    currentIndex.List.Remove(profile);
+                    currentList.List.Remove(profile);
                     SaveProfiles();
                     return true;
                 }
@@ -272,8 +270,8 @@ namespace ZentaTia.Utilities
         /// </summary>
         public static bool UpdateProfileName(string strProfileName, string strNewProfileName)
         {
-            ProfileList<UserProfileModel> currentIndex = Current;
-            foreach (UserProfileModel profile in currentIndex.List)
+            ProfileList<UserProfileModel> currentList = Current;
+            foreach (UserProfileModel profile in currentList.List)
             {
                 if (profile.ProfileName == strProfileName)
                 {
@@ -333,7 +331,7 @@ namespace ZentaTia.Utilities
         /// </summary>
         public void SelectVGACard(string strVGAName)
         {
-            var profiles = ProfileManager._profiles.Where(item => item.ListName == (strVGAName)).ToList();
+            var profiles = ProfileManager._profiles.Where(item => item.ListName == strVGAName).ToList();
             if (profiles.Count() == 0)
             {
                 string profilePath = Path.Combine(AppPathUtility.PresetsFolder, $"{strVGAName}.xml");
@@ -342,11 +340,10 @@ namespace ZentaTia.Utilities
                     var defProfiles = new ProfileList<UserProfileModel>();
                     // Items are cloned so that edits to the card list leave the default template
                     // untouched.
-                    defProfiles.List.AddRange((ProfileManager._profiles.First().List).Clone());
+                    defProfiles.List.AddRange(ProfileManager._profiles.First().List.Clone());
                     defProfiles.ListName = strVGAName;
                     defProfiles.ListPath = profilePath;
-                    var saveProfiles = ProfileManager.ProfileLists;
-                    saveProfiles.Add(defProfiles);
+                    ProfileManager.ProfileLists.Add(defProfiles);
 
                     // The new list is not saved here; it is only written when SaveProfiles runs
                     // for it.
@@ -361,9 +358,9 @@ namespace ZentaTia.Utilities
                         defProfiles.List[1].CoreBoostClock = (int)dcm.GPUFreqDefault;
                         defProfiles.List[2].CoreBoostClock = (int)dcm.GPUFreqMin;
                         defProfiles.List[3].CoreBoostClock = defProfiles.List[0].CoreBoostClock;
-                        defProfiles.List[0].GPUVoltageLimit = (double)dcm.GPUVoltageDefault;
-                        defProfiles.List[1].GPUVoltageLimit = (double)dcm.GPUVoltageDefault;
-                        defProfiles.List[2].GPUVoltageLimit = (double)dcm.GPUVoltageMin;
+                        defProfiles.List[0].GPUVoltageLimit = dcm.GPUVoltageDefault;
+                        defProfiles.List[1].GPUVoltageLimit = dcm.GPUVoltageDefault;
+                        defProfiles.List[2].GPUVoltageLimit = dcm.GPUVoltageMin;
                         defProfiles.List[3].GPUVoltageLimit = defProfiles.List[0].GPUVoltageLimit;
                         defProfiles.List[0].PowerLimit = 210;
                         defProfiles.List[1].PowerLimit = 235;
@@ -381,14 +378,13 @@ namespace ZentaTia.Utilities
                         defProfiles.List[2].AeroBlade = defProfiles.List[2].FrostBlade = 40;
                         defProfiles.List[3].AeroBlade = defProfiles.List[3].FrostBlade = 50;
                         defProfiles.List[0].LinkSpeed = defProfiles.List[1].LinkSpeed = defProfiles.List[2].LinkSpeed = defProfiles.List[3].LinkSpeed = true;
-                        // FanSpeedOption 0 is the first enum value.
-                        defProfiles.List[0].FanSpeedOption = defProfiles.List[1].FanSpeedOption = defProfiles.List[2].FanSpeedOption = defProfiles.List[3].FanSpeedOption = 0;
+                        defProfiles.List[0].FanSpeedOption = defProfiles.List[1].FanSpeedOption = defProfiles.List[2].FanSpeedOption = defProfiles.List[3].FanSpeedOption = FanSpeedOption.Auto;
                     }
                 }
                 else
                 {
                     LoadProfiles(profilePath, strVGAName);
-                    profiles = ProfileManager._profiles.Where(item => item.ListName == (strVGAName)).ToList();
+                    profiles = ProfileManager._profiles.Where(item => item.ListName == strVGAName).ToList();
                     // LoadProfiles adds no list for an empty file, so First() then throws.
                     Current = profiles.First();
                 }
@@ -414,7 +410,7 @@ namespace ZentaTia.Utilities
                 new XElement("profiles", "")
             );
             // Lists are matched by name, so with duplicate names only the first is saved.
-            var profileslist = _profiles.Where(item => item.ListName == (profilename)).ToList();
+            var profileslist = _profiles.Where(item => item.ListName == profilename).ToList();
             if (profileslist.Count() > 0)
             {
                 doc.Root.Add(
@@ -424,7 +420,7 @@ namespace ZentaTia.Utilities
                 );
                 foreach (var item in profileslist.First().List)
                 {
-                    XElement x = new XElement("profile",
+                    XElement row = new XElement("profile",
                         new XAttribute("name", item.ProfileName),
                         new XElement("PFMode", item.PFMode.ToString("G")),
                         new XElement("CoreBoostClock", item.CoreBoostClock.ToString()),
@@ -438,7 +434,7 @@ namespace ZentaTia.Utilities
                         new XElement("FrostBlade", item.FrostBlade.ToString()),
                         new XElement("LinkSpeed", item.LinkSpeed.ToString().ToLowerInvariant())                        
                     );
-                    doc.Root.Add(x);
+                    doc.Root.Add(row);
                 }
                 doc.Save(profilepath);
             }
