@@ -179,7 +179,7 @@ namespace ZentaTia.Models
                 AppConfigModel.GlobalSettings.PulsarLightSettings = new PulsarLightingSettingsModel();
             }
 
-            _VgaControl = new CVGAControl((AppConfigModel.GlobalSettings.PulsarLightSettings.AccessI2CHardware));
+            _VgaControl = new CVGAControl(AppConfigModel.GlobalSettings.PulsarLightSettings.AccessI2CHardware);
 
             Log.Logger.Information("Initialize VGAControl.");
             // When Initialize fails the card list stays empty and the saved profile id lists are
@@ -523,11 +523,11 @@ namespace ZentaTia.Models
             int effectCount = CVGAControl.GetNumOfEffects((int)area);
             for (int i = 0; i < effectCount; i++)
             {
-                int AID = CVGAControl.GetEffectID((int)area, i);
+                int effectId = CVGAControl.GetEffectID((int)area, i);
                 // Resource key is the effect id in two hex digits, so id 0x0A gives
                 // "LIGHT_EFFECT0A".
-                string ADesc = "LIGHT_EFFECT" + AID.ToString("X2");
-                result.Add(i18n.Strings.ResourceManager.GetString(ADesc, i18n.TranslationSource.Instance.CurrentCulture));
+                string resourceKey = "LIGHT_EFFECT" + effectId.ToString("X2");
+                result.Add(i18n.Strings.ResourceManager.GetString(resourceKey, i18n.TranslationSource.Instance.CurrentCulture));
             }
 
             return result;
@@ -622,10 +622,10 @@ namespace ZentaTia.Models
                 Log.Logger.Information("Select Effect: {0}, Color {1}", GetEffectName(area, nEffect), Color);
 
                 int optionType = GetEffectOptionTypes(area, nEffect);
-                // Type 0 when the effect takes a user colour, otherwise 1.
-                int type = ((optionType & (int)OptionType.Color) != 0) ? 0 : 1;
+                // A static colour when the effect takes a user colour, otherwise a variable one.
+                int type = ((optionType & (int)OptionType.Color) != 0) ? (int)LEDType.STATIC_COLOR : (int)LEDType.VARIABLE_COLOR;
                 // Static effects get the behaviour command sent twice.
-                if (GetEffectID(area, nEffect) == 0)
+                if (GetEffectID(area, nEffect) == Effect.Static)
                 {
                     _VgaControl.SetLEDBehavior((byte)area, 1, (byte)nEffect, (byte)optionType,
                         (byte)nSpeed, (byte)nDuration, (byte)type, (byte)nDirection, (byte)nBrightness);
