@@ -114,7 +114,7 @@ namespace ZentaTia
         {
             if (msg.message == WM_HOTKEY && (int)msg.wParam == HotkeyId)
             {
-                OsdInfoSender.Manager.TriggerOSDVisiblity();
+                OsdInfoSender.Manager.TriggerOSDVisibility();
                 handled = true;
             }
         }

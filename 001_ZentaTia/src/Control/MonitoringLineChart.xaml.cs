@@ -92,7 +92,7 @@ namespace ZentaTia.Control
         }
         float ConvertTemperature(bool CtoF,  float  orgTemperature)
         {
-            return CtoF ? ((float)GeneralUtility.transfer_celsius_to_fahrenheit_name(orgTemperature)) : orgTemperature;
+            return CtoF ? ((float)GeneralUtility.transfer_celsius_to_fahrenheit(orgTemperature)) : orgTemperature;
         }
         /// <summary>
         /// Updates every shown temperature at once; stored values stay in Celsius, so switching

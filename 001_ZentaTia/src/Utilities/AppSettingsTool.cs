@@ -42,9 +42,8 @@ namespace ZentaTia.Utilities
 
         public bool LoadDefaultAppSettings()
         {
-            bool isOK = true;
             AppConfigModel.CreateDefaultSettings();
-            return isOK;
+            return true;
         }
 
         /// <summary>
@@ -74,16 +73,13 @@ namespace ZentaTia.Utilities
 
         public bool SaveAppSettings()
         {
-
-            bool isOK = true;
-
             string szJsonSetting = JsonSerializer.Serialize(AppConfigModel.GlobalSettings, SerializationOptions());
             string filePath = Path.Combine(AppPathUtility.AppDataFolder, "Settings.json");
             // Overwrites the whole file; an I/O failure throws out of this method, so the true it
             // returns only means the write went through.
             File.WriteAllText(filePath, szJsonSetting);
 
-            return isOK;
+            return true;
         }
     }
 }

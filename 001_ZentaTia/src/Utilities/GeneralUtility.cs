@@ -26,11 +26,11 @@ namespace ZentaTia.Utilities
         /// <summary>
         /// For example 100 gives 100*9/5+32 = 212.
         /// </summary>
-        public static double transfer_celsius_to_fahrenheit_name(double celsius)
+        public static double transfer_celsius_to_fahrenheit(double celsius)
         {
             return celsius * 9.0 / 5.0 + 32;
         }
-        public static double transfer_fahrenheit_to_celsius_name(double fahrenheit)
+        public static double transfer_fahrenheit_to_celsius(double fahrenheit)
         {
             // For example 212 gives (212-32)*5/9 = 100.
             return (fahrenheit - 32.0) * 5.0 / 9.0;

@@ -26,8 +26,7 @@ namespace ZentaTia.Utilities
         {
             if (SystemParameters.MenuDropAlignment)
             {
-                Type t = typeof(SystemParameters);
-                FieldInfo field = t.GetField("_menuDropAlignment", BindingFlags.NonPublic | BindingFlags.Static);
+                FieldInfo field = typeof(SystemParameters).GetField("_menuDropAlignment", BindingFlags.NonPublic | BindingFlags.Static);
                 field.SetValue(null, false);
             }
         }

@@ -43,45 +43,45 @@ namespace ZentaTia.Utilities
 
             // Creating the channel does not connect. The connection opens on the first call.
             service = factory.CreateChannel();
-            // Stays false until EnableOSD(true), so TriggerOSDVisiblity only flips the registry
+            // Stays false until EnableOSD(true), so TriggerOSDVisibility only flips the registry
             // value.
             canShowOSD = false;
 
-            ((ICommunicationObject)service).Faulted += UserControl1_Faulted;
-            ((ICommunicationObject)service).Closed += UserControl1_Closed;
-            ((ICommunicationObject)service).Closing += UserControl1_Closing;
-            ((ICommunicationObject)service).Opened += UserControl1_Opened;
-            ((ICommunicationObject)service).Opening += UserControl1_Opening;
+            ((ICommunicationObject)service).Faulted += Channel_Faulted;
+            ((ICommunicationObject)service).Closed += Channel_Closed;
+            ((ICommunicationObject)service).Closing += Channel_Closing;
+            ((ICommunicationObject)service).Opened += Channel_Opened;
+            ((ICommunicationObject)service).Opening += Channel_Opening;
         }
 
         /// <summary>
         /// A faulted channel cannot be reused, so it is aborted and replaced by one that is
         /// recovered the same way, so the sender reaches an OSD program started later.
         /// </summary>
-        void UserControl1_Faulted(object sender, EventArgs e)
+        void Channel_Faulted(object sender, EventArgs e)
         {
             Console.WriteLine("Faulted");
             ((ICommunicationObject)sender).Abort();
             service = factory.CreateChannel();
-            ((ICommunicationObject)service).Faulted += UserControl1_Faulted;
+            ((ICommunicationObject)service).Faulted += Channel_Faulted;
         }
 
-        void UserControl1_Closed(object sender, EventArgs e)
+        void Channel_Closed(object sender, EventArgs e)
         {
             Console.WriteLine("Closed");
         }
 
-        void UserControl1_Closing(object sender, EventArgs e)
+        void Channel_Closing(object sender, EventArgs e)
         {
             Console.WriteLine("Closing");
         }
 
-        void UserControl1_Opened(object sender, EventArgs e)
+        void Channel_Opened(object sender, EventArgs e)
         {
             Console.WriteLine("Opened");
         }
 
-        void UserControl1_Opening(object sender, EventArgs e)
+        void Channel_Opening(object sender, EventArgs e)
         {
             Console.WriteLine("Opening");
         }
@@ -90,7 +90,7 @@ namespace ZentaTia.Utilities
         /// Flips the stored setting before it asks the service to show. The service call runs only
         /// while the display is enabled.
         /// </summary>
-        public void TriggerOSDVisiblity()
+        public void TriggerOSDVisibility()
         {
             reverseShowHideOSDKey();
 
@@ -119,7 +119,7 @@ namespace ZentaTia.Utilities
                 {
                     if (key != null)
                     {
-                        object value = (object)key.GetValue("ShowOSD");
+                        object value = key.GetValue("ShowOSD");
                         if (value != null)
                         {
                             // A non-string value makes this throw, and the catch below then logs

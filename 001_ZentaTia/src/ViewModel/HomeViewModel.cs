@@ -398,7 +398,7 @@ namespace ZentaTia.ViewModel
             {
                 if (parameter == null)
                 {
-                    getvalue = GeneralUtility.transfer_fahrenheit_to_celsius_name(convertValue);
+                    getvalue = GeneralUtility.transfer_fahrenheit_to_celsius(convertValue);
                 }
                 else if (parameter.ToString() == "step")
                 {
@@ -410,7 +410,7 @@ namespace ZentaTia.ViewModel
             {
                 if (parameter == null)
                 {
-                    getvalue = GeneralUtility.transfer_celsius_to_fahrenheit_name(convertValue);
+                    getvalue = GeneralUtility.transfer_celsius_to_fahrenheit(convertValue);
                 }
                 else if (parameter.ToString() == "step")
                 {
@@ -440,7 +440,7 @@ namespace ZentaTia.ViewModel
             {
                 if (parameter == null)
                 {
-                    setvalue = GeneralUtility.transfer_fahrenheit_to_celsius_name(convertValue);
+                    setvalue = GeneralUtility.transfer_fahrenheit_to_celsius(convertValue);
                 }
                 else if (parameter.ToString() == "step")
                 {
@@ -451,7 +451,7 @@ namespace ZentaTia.ViewModel
             {
                 if (parameter == null)
                 {
-                    setvalue = GeneralUtility.transfer_celsius_to_fahrenheit_name(convertValue);
+                    setvalue = GeneralUtility.transfer_celsius_to_fahrenheit(convertValue);
                 }
                 else if (parameter.ToString() == "step")
                 {
@@ -888,7 +888,7 @@ namespace ZentaTia.ViewModel
         /// <summary>
         /// The passed argument is replaced by a fresh reading from the card.
         /// </summary>
-        public void GPUInforListener(object sender, GPUInformationModel e)
+        public void GPUInfoListener(object sender, GPUInformationModel e)
         {
             DisplayCardModel.GetCurrentVGAInformation(out e);
             GPUFREQUENCY = e.GPUFREQUENCY;
@@ -913,10 +913,10 @@ namespace ZentaTia.ViewModel
             return GeneralUtility.GetEnumDescriptionAttr(val);
         }
 
-        public void LoadDisplayCardParameters(string strVAGName)
+        public void LoadDisplayCardParameters(string strVGAName)
         {
             // The card is matched by description; when nothing matches, nothing is loaded.
-            DisplayCardModel d = DisplayCardModel.DisplayCards.Where(card => card.Description == strVAGName).FirstOrDefault();
+            DisplayCardModel d = DisplayCardModel.DisplayCards.Where(card => card.Description == strVGAName).FirstOrDefault();
             if (d != null)
             {
                 d.SelectAdaptor(AppConfigModel.GlobalSettings.DisplayCardIndex);
@@ -949,7 +949,7 @@ namespace ZentaTia.ViewModel
                 if (ProfileManager.Current != null)
                 {
                     PROFILENAMES = ProfileManager.Current.List.Select(item => item.ProfileName).ToArray();
-                    if (DisplayCardModel.DisplayCards[AppConfigModel.GlobalSettings.DisplayCardIndex].Description == strVAGName)
+                    if (DisplayCardModel.DisplayCards[AppConfigModel.GlobalSettings.DisplayCardIndex].Description == strVGAName)
                     {
                         // The saved profile is restored only when it still exists, otherwise the
                         // first profile is used.

@@ -38,7 +38,7 @@ namespace ZentaTia.ViewModel
             this.updateCBOptions();
 
             // Timer
-            Timer.Tick += new EventHandler(Timer_Click);
+            Timer.Tick += new EventHandler(Timer_Tick);
             // Ticks once per second, which matches the seconds shown in the "h:mm:ss tt" clock
             // text.
             Timer.Interval = new TimeSpan(0, 0, 1);
@@ -111,7 +111,7 @@ namespace ZentaTia.ViewModel
             }
         }
 
-        private void Timer_Click(Object sender, EventArgs e)
+        private void Timer_Tick(Object sender, EventArgs e)
         {
             SYSTEMTIME = DateTime.Now.ToString("h:mm:ss tt");
         }

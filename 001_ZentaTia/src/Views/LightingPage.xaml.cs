@@ -1675,7 +1675,7 @@ namespace ZentaTia.Views
 			}
 		}
 
-		public void SelectVGACard(string strVAGName)
+		public void SelectVGACard(string strVGAName)
 		{
 			if (LightingProfileManager.Current != null)
 			{

@@ -30,8 +30,8 @@ namespace ZentaTia.Views {
             this.model = new ZentaTia.ViewModel.PerformanceViewModel();
             this.DataContext = this.model;
             this.systemUsageService = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<ZentaTia.Service.SystemUsageService>(ServiceProvider.Host.Services);
-            this.systemUsageService.GPUInformationHandler += GPUInforListener;
-            // This is the dispatcher of the thread constructing the page. GPUInforListener relies
+            this.systemUsageService.GPUInformationHandler += GPUInfoListener;
+            // This is the dispatcher of the thread constructing the page. GPUInfoListener relies
             // on it to reach the UI thread.
             uiDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
             ZentaTia.i18n.TranslationSource.Instance.PropertyChanged += LangChanged;
@@ -99,14 +99,14 @@ namespace ZentaTia.Views {
             // Clears the combo's displayed text after the checkbox labels are replaced.
             model.SelectContent = string.Empty;
         }
-        private void InitializeDisplayCard(string strVAGName) {
+        private void InitializeDisplayCard(string strVGAName) {
             var displayCards = ZentaTia.Models.DisplayCardModel.DisplayCards;
             // First throws InvalidOperationException when no card has this Description. If several
             // cards share it, the first match wins.
-            var selectedCard = ZentaTia.Models.DisplayCardModel.DisplayCards.Where(d => d.Description == strVAGName).First();
+            var selectedCard = ZentaTia.Models.DisplayCardModel.DisplayCards.Where(d => d.Description == strVGAName).First();
             // One set of eight charts is built for every card, not just the selected one. Two
             // cards give 16 charts, and visibility decides which set shows.
-            _modelList = InitializeLineCharts(strVAGName, displayCards);
+            _modelList = InitializeLineCharts(strVGAName, displayCards);
             // SetupMonitoringLineCharts copies into a new list. GroupLineCharts and _modelList are
             // separate lists holding the same chart objects.
             model.GroupLineCharts = SetupMonitoringLineCharts(_modelList.ToArray());
@@ -130,10 +130,10 @@ namespace ZentaTia.Views {
         /// <summary>
         /// 初始化圖表並依照顯卡設定數值
         /// </summary>
-        /// <param name="strVAGName">現在選到的顯卡名稱</param>
+        /// <param name="strVGAName">現在選到的顯卡名稱</param>
         /// <param name="displayCards">顯卡清單</param>
         /// <returns></returns>
-        private System.Collections.Generic.List<ZentaTia.Control.MonitoringLineChart> InitializeLineCharts(string strVAGName, System.Collections.Generic.List<ZentaTia.Models.DisplayCardModel> displayCards) {
+        private System.Collections.Generic.List<ZentaTia.Control.MonitoringLineChart> InitializeLineCharts(string strVGAName, System.Collections.Generic.List<ZentaTia.Models.DisplayCardModel> displayCards) {
             System.Collections.Generic.List<ZentaTia.Control.MonitoringLineChart> list = new System.Collections.Generic.List<ZentaTia.Control.MonitoringLineChart>();
             foreach (ZentaTia.Models.DisplayCardModel displayCard in displayCards) {
                 ZentaTia.Control.MonitoringLineChart cupUsage = new ZentaTia.Control.MonitoringLineChart();
@@ -165,7 +165,7 @@ namespace ZentaTia.Views {
                 MemUsage.DeviceID = displayCard.DeviceID;
 
                 // These limits are the denominators for the percentages pushed in
-                // GPUInforListener. The usage charts get no MaxLimit because their percentage is
+                // GPUInfoListener. The usage charts get no MaxLimit because their percentage is
                 // computed against 100.
                 memoryClock.MaxLimit = (float)displayCard.VRAMFreqMax;
                 gpuClock.MaxLimit = (float)displayCard.GPUFreqMax;
@@ -220,7 +220,7 @@ namespace ZentaTia.Views {
             }
             // Visibility is settled before the list is returned, so charts of other cards are
             // already collapsed when they are added to the panel.
-            ChangeCardToVisibility(strVAGName, list);
+            ChangeCardToVisibility(strVGAName, list);
             return list;
         }
         private void ChangeCardToVisibility(string strVGAName, System.Collections.Generic.List<ZentaTia.Control.MonitoringLineChart> modelList) {
@@ -265,7 +265,7 @@ namespace ZentaTia.Views {
             return list;
         }
 
-        public void GPUInforListener(object sender, ZentaTia.Models.GPUInformationModel e) {
+        public void GPUInfoListener(object sender, ZentaTia.Models.GPUInformationModel e) {
             // Chart updates are queued onto the dispatcher captured in the constructor, so
             // PushData runs on the thread that owns the WPF charts. BeginInvoke returns at once
             // and does not wait for the update.

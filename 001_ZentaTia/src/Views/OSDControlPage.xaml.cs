@@ -91,12 +91,12 @@ namespace ZentaTia.Views
             SetupHotkeyZoneOpacity(osdSettings.OnScreen);
             OsdInfoSender.Manager.EnableOSD(osdSettings.OnScreen);
 
-            Timer.Tick += new EventHandler(Timer_Click);
+            Timer.Tick += new EventHandler(Timer_Tick);
             Timer.Interval = new TimeSpan(0, 0, 1);
             Timer.Start();
         }
 
-        private void Timer_Click(object sender, EventArgs e)
+        private void Timer_Tick(object sender, EventArgs e)
         {
             // isOSDRunning is read once in the constructor, not on each tick.
             if (isDebugMode && !isOSDRunning){

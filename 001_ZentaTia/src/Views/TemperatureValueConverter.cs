@@ -62,7 +62,7 @@ namespace ZentaTia.Views
                     // For readings the full offset conversion applies, while a step is a
                     // difference and only scales, so 9 Fahrenheit degrees of step become 5
                     // Celsius.
-                    return ReturnValue(GeneralUtility.transfer_fahrenheit_to_celsius_name(v));
+                    return ReturnValue(GeneralUtility.transfer_fahrenheit_to_celsius(v));
                 }
                 else if (parameter.ToString() == "step")
                 {
@@ -76,7 +76,7 @@ namespace ZentaTia.Views
             {
                 if (parameter == null)
                 {
-                    return ReturnValue(GeneralUtility.transfer_celsius_to_fahrenheit_name(v));
+                    return ReturnValue(GeneralUtility.transfer_celsius_to_fahrenheit(v));
                 }
                 else if (parameter.ToString() == "step")
                 {

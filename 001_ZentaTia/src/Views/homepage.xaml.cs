@@ -70,7 +70,7 @@ namespace ZentaTia.Views
 
             this.DataContext = model;
 
-            ServiceProvider.Host.Services.GetRequiredService<SystemUsageService>().GPUInformationHandler += model.GPUInforListener;
+            ServiceProvider.Host.Services.GetRequiredService<SystemUsageService>().GPUInformationHandler += model.GPUInfoListener;
             TranslationSource.Instance.PropertyChanged += LangChanged;
         }
 
