@@ -314,9 +314,9 @@ namespace ZentaTia.ViewModel
                         case PROPITEMORDER.MEMORYCLOCK:
                         // A clock of 1750 shows as "1750 MHz".
                         case PROPITEMORDER.GPUCLOCK: return $"{_value.ToString()} MHz";
-                        case PROPITEMORDER.BUSWIDTH: return $"{_value.ToString()} bits"; ;
-                        case PROPITEMORDER.MEMORYSIZE: return $"{_value.ToString()} GB"; ;
-                        case PROPITEMORDER.MAXBANDWIDTH: return $"{_value.ToString()} GB/s"; ;
+                        case PROPITEMORDER.BUSWIDTH: return $"{_value.ToString()} bits";
+                        case PROPITEMORDER.MEMORYSIZE: return $"{_value.ToString()} GB";
+                        case PROPITEMORDER.MAXBANDWIDTH: return $"{_value.ToString()} GB/s";
                         default: return _value;
                     }
                 }

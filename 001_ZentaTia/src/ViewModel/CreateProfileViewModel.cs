@@ -28,11 +28,10 @@ namespace ZentaTia.ViewModel
         {
             // Takes a snapshot of the profile names when the dialog is built. Later changes to
             // ProfileManager's list are not reflected here.
-            var profileSell = ProfileManager.Current.List.Select(item => item.ProfileName);
-            string[] profile = profileSell.ToArray();
+            string[] profileNames = ProfileManager.Current.List.Select(item => item.ProfileName).ToArray();
             _profileListDisplay = new ObservableCollection<ProfileNameItem>();
             _profileList = new ObservableCollection<string>();
-            foreach (var item in profile )
+            foreach (var item in profileNames )
             {
                 var displayItem = item;
 

@@ -73,7 +73,7 @@ namespace ZentaTia.ViewModel
                             _temperatureLimitValue,
                             _powerLimitValue,
                             _fanSpeedOption == FanSpeedOption.Auto,
-                            (int)AEROBLADE,
+                            AEROBLADE,
                             CURRENTPROFILE.PFMode);
                 }
             }
@@ -400,7 +400,7 @@ namespace ZentaTia.ViewModel
                 {
                     getvalue = GeneralUtility.transfer_fahrenheit_to_celsius(convertValue);
                 }
-                else if (parameter.ToString() == "step")
+                else if (parameter == "step")
                 {
                     // A difference converts by the factor alone, e.g. 9 °F becomes 5 °C.
                     getvalue = convertValue  * 5 / 9;
@@ -412,7 +412,7 @@ namespace ZentaTia.ViewModel
                 {
                     getvalue = GeneralUtility.transfer_celsius_to_fahrenheit(convertValue);
                 }
-                else if (parameter.ToString() == "step")
+                else if (parameter == "step")
                 {
                     getvalue = convertValue * 9 / 5;
                 }
@@ -442,7 +442,7 @@ namespace ZentaTia.ViewModel
                 {
                     setvalue = GeneralUtility.transfer_fahrenheit_to_celsius(convertValue);
                 }
-                else if (parameter.ToString() == "step")
+                else if (parameter == "step")
                 {
                     setvalue = convertValue * 5 / 9;
                 }
@@ -453,7 +453,7 @@ namespace ZentaTia.ViewModel
                 {
                     setvalue = GeneralUtility.transfer_celsius_to_fahrenheit(convertValue);
                 }
-                else if (parameter.ToString() == "step")
+                else if (parameter == "step")
                 {
                     setvalue = convertValue * 9 / 5;
                 }
@@ -483,7 +483,7 @@ namespace ZentaTia.ViewModel
                     _fanSpeedPercent = value;
                     if (IsCustomProfile && (FANSPEEDOPTION == FanSpeedOption.Manual))
                     {
-                        AEROBLADE = (int)value;
+                        AEROBLADE = value;
                     }
                     OnPropertyChanged("FanSpeedPercent");
                 }
@@ -959,12 +959,12 @@ namespace ZentaTia.ViewModel
                         }
                         else
                         {
-                            CURRENTPROFILEID = (PROFILENAMES[0] ?? PROFILENAMES[0]);
+                            CURRENTPROFILEID = PROFILENAMES[0];
                         }
                     }
                     if (CURRENTPROFILEID == null)
                     {
-                        CURRENTPROFILEID = (PROFILENAMES[0] ?? PROFILENAMES[0]);
+                        CURRENTPROFILEID = PROFILENAMES[0];
                     }
                 }
 
@@ -1025,7 +1025,7 @@ namespace ZentaTia.ViewModel
                             _temperatureLimitValue,
                             _powerLimitValue,
                             _fanSpeedOption == FanSpeedOption.Auto,
-                            (int)AEROBLADE,
+                            AEROBLADE,
                             CURRENTPROFILE.PFMode);
             }
         }

@@ -82,7 +82,6 @@ namespace ZentaTia.ViewModel
         // 取得目前編輯的 Profile
         public UserLightingProfileModel GetCurrentProfile()
         {
-            UserLightingProfileModel retVal = new UserLightingProfileModel();
             StoreArea(ConvertArea(_area));
             UserLightingProfileModel profile = CURRENTPROFILE;
             profile.ZoneSync = this.ZoneSync;
@@ -261,14 +260,13 @@ namespace ZentaTia.ViewModel
                     {
                         _Effect = _EffectList[_EffectSelect];
 
-                        // Bit flags for the effect's options: 0x01 speed, 0x02 duration, 0x08
-                        // brightness, 0x10 direction, 0x20 colour. For example, 0x29 shows speed
-                        // and brightness and enables the colour picker.
+                        // Bit flags for the effect's options. For example, Speed, Brightess and
+                        // Color show speed and brightness and enable the colour picker.
                         int effectOptionType = DisplayCardModel.GetEffectOptionTypes(_area, _EffectSelect);
-                        VisibleBrightness = ((effectOptionType & 0x08) != 0) ? Visibility.Visible : Visibility.Collapsed;
-                        VisibleSpeed = ((effectOptionType & 0x01) != 0) ? Visibility.Visible : Visibility.Collapsed;
-                        VisibleDirection = ((effectOptionType & 0x10) != 0) ? Visibility.Visible : Visibility.Collapsed;
-                        VisibleDuration = ((effectOptionType & 0x02) != 0) ? Visibility.Visible : Visibility.Collapsed;
+                        VisibleBrightness = ((effectOptionType & (int)DisplayCardModel.OptionType.Brightess) != 0) ? Visibility.Visible : Visibility.Collapsed;
+                        VisibleSpeed = ((effectOptionType & (int)DisplayCardModel.OptionType.Speed) != 0) ? Visibility.Visible : Visibility.Collapsed;
+                        VisibleDirection = ((effectOptionType & (int)DisplayCardModel.OptionType.Direction) != 0) ? Visibility.Visible : Visibility.Collapsed;
+                        VisibleDuration = ((effectOptionType & (int)DisplayCardModel.OptionType.Duration) != 0) ? Visibility.Visible : Visibility.Collapsed;
 
                             
 
@@ -276,7 +274,7 @@ namespace ZentaTia.ViewModel
                         {
                             SetEffect();
                         }
-                        if((effectOptionType& 0x20) != 0)
+                        if((effectOptionType& (int)DisplayCardModel.OptionType.Color) != 0)
                         {
                             ColorPickerEnabled = true;
                         }
@@ -365,9 +363,8 @@ namespace ZentaTia.ViewModel
                     Log.Information("Set Zone Sync");
 
                     // Zone 1+2+3 sync
-                    int val = 1;
-                    DisplayCardModel.AreaType area = (DisplayCardModel.AreaType)val;
-                    Area = (DisplayCardModel.AreaType)val;
+                    DisplayCardModel.AreaType area = DisplayCardModel.AreaType.All;
+                    Area = DisplayCardModel.AreaType.All;
                     EffectList = DisplayCardModel.GetEffectList(area);
                     EffectListUI = DisplayCardModel.GetEffectListForDisplay(Area);
                     EffectSelect = EffectList.IndexOf(_Effect);
@@ -449,27 +446,22 @@ namespace ZentaTia.ViewModel
                     if (_ZoneLogo)
                     {
                         Log.Information("Select Zone Logo");
-                        // Area values used here are 8 for Logo, 4 for AeroBlade and 2 for
-                        // FrostBlade.
-                        int val = 8;
-                        area = (DisplayCardModel.AreaType)val;
-                        Area = (DisplayCardModel.AreaType)val;
+                        area = DisplayCardModel.AreaType.Logo;
+                        Area = DisplayCardModel.AreaType.Logo;
                         EffectList = DisplayCardModel.GetEffectList(area);
                     }
                     else if (_ZoneAeroBlade)
                     {
                         Log.Information("Select Zone AeroBlade");
-                        int val = 4;
-                        area = (DisplayCardModel.AreaType)val;
-                        Area = (DisplayCardModel.AreaType)val;
+                        area = DisplayCardModel.AreaType.AeroBlade;
+                        Area = DisplayCardModel.AreaType.AeroBlade;
                         EffectList = DisplayCardModel.GetEffectList(area);
                     }
                     else
                     {
                         Log.Information("Select Zone FrostBlade");
-                        int val = 2;
-                        area = (DisplayCardModel.AreaType)val;
-                        Area = (DisplayCardModel.AreaType)val;
+                        area = DisplayCardModel.AreaType.FrostBlade;
+                        Area = DisplayCardModel.AreaType.FrostBlade;
                         EffectList = DisplayCardModel.GetEffectList(area);
                     }
                     // Stops SetEffect from resending every zone when the display list swap
@@ -1020,7 +1012,7 @@ namespace ZentaTia.ViewModel
             Console.WriteLine(parameter);
         }
         /// <summary>
-        /// Colour picker availability follows the effect's 0x20 option bit, and its opacity dims to
+        /// Colour picker availability follows the effect's Color option bit, and its opacity dims to
         /// 0.3 when it is off.
         /// </summary>
         bool _colorPickerEnabled = true;

@@ -96,12 +96,10 @@ namespace ZentaTia.ViewModel
                 int cnt = 8;
                 for (int i = 0; i < 8; i++)
                 {
-                    Visibility sPBVisible;
-                    sPBVisible = ((options >> i) % 2) > 0 ? Visibility.Visible : Visibility.Collapsed;
                     // Bit i of InformationsInPanel fills slot 7 - i, so the array is
                     // most-significant bit first; for example 0b00000101 makes slots 7 and 5
                     // Visible and the rest Collapsed.
-                    TEMP[cnt - 1 - i] = sPBVisible;
+                    TEMP[cnt - 1 - i] = ((options >> i) % 2) > 0 ? Visibility.Visible : Visibility.Collapsed;
                 }
                 CBOPTIONS = TEMP;
             }
