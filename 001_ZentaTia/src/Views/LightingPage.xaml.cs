@@ -1015,7 +1015,7 @@ namespace ZentaTia.Views
 				{
 					// The other zones take storyboard slots 1 and 2, leaving slot 0 to the zone
 					// being edited.
-					int ii=1;
+					int story=1;
 					for (int local_area = 1; local_area <= 3; local_area++)
 					{
 						if (local_area != model.ConvertArea(model.Area))
@@ -1024,8 +1024,8 @@ namespace ZentaTia.Views
 							// local_area 1 to 3 indexes the profile's per-zone arrays. The stored
 							// effect is looked up in that zone's own list to get the index
 							// GetEffectID expects.
-							int eff_1 = DisplayCardModel.GetEffectIndex(area, model.CURRENTPROFILE.Effect[local_area]);
-							DisplayCardModel.Effect eff1 = DisplayCardModel.GetEffectID(area, eff_1);
+							int effectIndex = DisplayCardModel.GetEffectIndex(area, model.CURRENTPROFILE.Effect[local_area]);
+							DisplayCardModel.Effect eff1 = DisplayCardModel.GetEffectID(area, effectIndex);
 							if (eff1 == DisplayCardModel.Effect.RainbowStack || eff1 == DisplayCardModel.Effect.Risen)
 							{
 								InitTargetLEDNames();
@@ -1052,7 +1052,7 @@ namespace ZentaTia.Views
 								model.CURRENTPROFILE.Direction[local_area],
 								model.CURRENTPROFILE.EffectColor[local_area],
 								area,
-								ii++
+								story++
 							);
 						}
 					}
@@ -1094,7 +1094,7 @@ namespace ZentaTia.Views
 					if (this.FindName("AniAreoBrush") == null) this.RegisterName("AniAreoBrush", brAreo);
 					if (this.FindName("AniFrostBrush") == null) this.RegisterName("AniFrostBrush", brFrost);
 				}
-				catch (Exception) { };
+				catch (Exception) { }
 			}
 			if (eff == DisplayCardModel.Effect.Wave ||
 					eff == DisplayCardModel.Effect.BreathingRandom ||
@@ -1205,14 +1205,13 @@ namespace ZentaTia.Views
 
 					// ===========================================
 					// Draw Brush
-					Path color_path1 = color_path;
-					color_path1.Opacity = 0.5;
+					color_path.Opacity = 0.5;
 					SolidColorBrush color_brush = new SolidColorBrush(System.Windows.Media.Colors.Transparent);
 					// This registered brush name is what the LED storyboards target through the
 					// targetLEDName arrays.
 					if (this.FindName(brush_name) == null)
 						this.RegisterName(brush_name, color_brush);
-					(color_path1 as Shape).Fill = color_brush;
+					color_path.Fill = color_brush;
 				}
 			}
 		}
@@ -1228,10 +1227,8 @@ namespace ZentaTia.Views
 			Geometry pathGeometry = (Geometry)this.FindResource("color_areoblade_path");
 			string color_group = "color_areoblade_";
 
-			int current;
 			for (int i = 0; i < areoBladeLEDs; i++)
 			{
-				current = i;
 				object_scale = i.ToString();
 				brush_name = color_group + "brush_" + object_scale;
 				if (this.FindName(color_group + object_scale) == null)
@@ -1252,7 +1249,7 @@ namespace ZentaTia.Views
 
 					// LEDs 8 to 15 form the lower row. The half circle is flipped vertically and
 					// shifted 60 to mirror the upper row.
-					if (current>=8)
+					if (i>=8)
 					{
 						TransformGroup transformGroup = new TransformGroup();
 						ScaleTransform flipTransform = new ScaleTransform();
@@ -1266,7 +1263,7 @@ namespace ZentaTia.Views
 					color_path.Name = color_group + object_scale;
 
 					RadialGradientBrush brush = new RadialGradientBrush();
-					int mod = current % 8;
+					int mod = i % 8;
 					// mod picks one of 8 slots across the width. Centers run from 0.0625 to 0.9375
 					// in steps of 0.125, and RadiusX 0.3125 spreads each glow over 2.5 slots.
 					brush.Center = new System.Windows.Point(0.0625 + mod * 0.125, 1);
@@ -1285,12 +1282,11 @@ namespace ZentaTia.Views
 
 					// ===========================================
 					// Draw brush
-					Path color_path1 = color_path;
-					color_path1.Opacity = 0.5;
+					color_path.Opacity = 0.5;
 					SolidColorBrush color_brush = new SolidColorBrush(System.Windows.Media.Colors.Transparent);
 					if (this.FindName(brush_name) == null)
 						this.RegisterName(brush_name, color_brush);
-					(color_path1 as Shape).Fill = color_brush;
+					color_path.Fill = color_brush;
 				}
 			}
 		}
@@ -1345,12 +1341,11 @@ namespace ZentaTia.Views
 
 					// ===========================================
 					// Draw brush
-					Ellipse color_path1 = color_path;
-					color_path1.Opacity = 0.5;
+					color_path.Opacity = 0.5;
 					SolidColorBrush color_brush = new SolidColorBrush(System.Windows.Media.Colors.Transparent);
 					if (this.FindName(brush_name) == null)
 						this.RegisterName(brush_name, color_brush);
-					(color_path1 as Shape).Fill = color_brush;
+					color_path.Fill = color_brush;
 				}
 			}
 
@@ -1499,12 +1494,12 @@ namespace ZentaTia.Views
 			{
 				if (MW.CurrentDialogType == CommonFunction.OnDialogType.CreateLightingProfileDialog)
 				{
-					((MainWindow)Application.Current.MainWindow).CurrentDialogType = CommonFunction.OnDialogType.ProfileManagerDialog;
+					MW.CurrentDialogType = CommonFunction.OnDialogType.ProfileManagerDialog;
 					if (_createProfile == null)
 					{
 						_createProfile = new DialogService(typeof(CreateLightingProfileView));
 					}
-					string tmpName = ((MainWindow)Application.Current.MainWindow).TmpString;
+					string tmpName = MW.TmpString;
 					CreateLightingProfileViewModel createProfileViewModel = new CreateLightingProfileViewModel("Create New Profile", LightingProfileManager.GetProfile(tmpName));
 					_createProfile.OpenDialog<DialogResults>(createProfileViewModel, Application.Current.MainWindow);
 					_createProfile = null;
@@ -1512,14 +1507,14 @@ namespace ZentaTia.Views
 					//recall ProfileManager
 					if (MW.CurrentDialogType == CommonFunction.OnDialogType.ProfileManagerDialog)
 					{
-						((MainWindow)Application.Current.MainWindow).CurrentDialogType = CommonFunction.OnDialogType.None;
+						MW.CurrentDialogType = CommonFunction.OnDialogType.None;
 						OpenProfileManager(MW.TmpString2);
 						return;
 					}
 				}
 				else if (MW.CurrentDialogType == CommonFunction.OnDialogType.EditProfileDialog)
 				{
-					((MainWindow)Application.Current.MainWindow).CurrentDialogType = CommonFunction.OnDialogType.ProfileManagerDialog;
+					MW.CurrentDialogType = CommonFunction.OnDialogType.ProfileManagerDialog;
 					if (_editProfile == null)
 					{
 						_editProfile = new DialogService(typeof(EditNameView));
@@ -1541,7 +1536,7 @@ namespace ZentaTia.Views
 					//recall ProfileManager
 					if (MW.CurrentDialogType == CommonFunction.OnDialogType.ProfileManagerDialog)
 					{
-						((MainWindow)Application.Current.MainWindow).CurrentDialogType = CommonFunction.OnDialogType.None;
+						MW.CurrentDialogType = CommonFunction.OnDialogType.None;
 						OpenProfileManager(MW.TmpString2);
 						return;
 					}
@@ -1549,7 +1544,7 @@ namespace ZentaTia.Views
 				}
 				else if (MW.CurrentDialogType == CommonFunction.OnDialogType.ConfirmRemovalDialog)
 				{
-					((MainWindow)Application.Current.MainWindow).CurrentDialogType = CommonFunction.OnDialogType.ProfileManagerDialog;
+					MW.CurrentDialogType = CommonFunction.OnDialogType.ProfileManagerDialog;
 					if (_confirmRemoval == null)
 					{
 						_confirmRemoval = new DialogService(typeof(ConfirmRemovalView));
@@ -1565,7 +1560,7 @@ namespace ZentaTia.Views
 					//recall ProfileManager
 					if (MW.CurrentDialogType == CommonFunction.OnDialogType.ProfileManagerDialog)
 					{
-						((MainWindow)Application.Current.MainWindow).CurrentDialogType = CommonFunction.OnDialogType.None;
+						MW.CurrentDialogType = CommonFunction.OnDialogType.None;
 						OpenProfileManager(MW.TmpString2);
 						return;
 					}
@@ -1574,7 +1569,7 @@ namespace ZentaTia.Views
 
 			}
 
-			((MainWindow)Application.Current.MainWindow).CurrentDialogType = CommonFunction.OnDialogType.None;
+			MW.CurrentDialogType = CommonFunction.OnDialogType.None;
 			MW.TmpString = null;
 			MW.showMask(false);
 			string[] newProfileNameList = LightingProfileManager.Current.List.Select(item => item.ProfileName).ToArray();

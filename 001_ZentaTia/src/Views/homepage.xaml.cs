@@ -241,8 +241,8 @@ namespace ZentaTia.Views
                 // index 3.
                 for (int i = ProfileManager.StdProfileCount; i < profileNames.Length; i++)
                 {
-                    string dsplyName = profileNames[i] == "User Mode" ? Strings.USERMODE : profileNames[i];
-                    if (dsplyName == main.TmpString2)
+                    string displayName = profileNames[i] == "User Mode" ? Strings.USERMODE : profileNames[i];
+                    if (displayName == main.TmpString2)
                     {
                         CustUserComboBox.SelectedIndex = i - ProfileManager.StdProfileCount + 1;
                     }
@@ -282,7 +282,7 @@ namespace ZentaTia.Views
 
             Logger.Logger.Debug("OnCustUserChanged: {0}", (sender as ComboBox).SelectedIndex);
 
-            if ((sender as ComboBox).SelectedIndex == 0)  // Create New unser profile
+            if ((sender as ComboBox).SelectedIndex == 0)  // Create New user profile
             {
                 // Items includes the create entry, so creation is refused once ProfileMaxCount
                 // custom profiles are listed.
