@@ -136,7 +136,7 @@ namespace ZentaTia.Views {
         private System.Collections.Generic.List<ZentaTia.Control.MonitoringLineChart> InitializeLineCharts(string strVGAName, System.Collections.Generic.List<ZentaTia.Models.DisplayCardModel> displayCards) {
             System.Collections.Generic.List<ZentaTia.Control.MonitoringLineChart> list = new System.Collections.Generic.List<ZentaTia.Control.MonitoringLineChart>();
             foreach (ZentaTia.Models.DisplayCardModel displayCard in displayCards) {
-                ZentaTia.Control.MonitoringLineChart cupUsage = new ZentaTia.Control.MonitoringLineChart();
+                ZentaTia.Control.MonitoringLineChart cpuUsage = new ZentaTia.Control.MonitoringLineChart();
                 ZentaTia.Control.MonitoringLineChart gpuUsage = new ZentaTia.Control.MonitoringLineChart();
                 ZentaTia.Control.MonitoringLineChart memoryClock = new ZentaTia.Control.MonitoringLineChart();
                 ZentaTia.Control.MonitoringLineChart gpuClock = new ZentaTia.Control.MonitoringLineChart();
@@ -146,7 +146,7 @@ namespace ZentaTia.Views {
                 ZentaTia.Control.MonitoringLineChart MemUsage = new ZentaTia.Control.MonitoringLineChart();
 
                 // All charts share one close command from the view model.
-                cupUsage.CloseCommand = model.CloseAfterCommand;
+                cpuUsage.CloseCommand = model.CloseAfterCommand;
                 gpuUsage.CloseCommand = model.CloseAfterCommand;
                 memoryClock.CloseCommand = model.CloseAfterCommand;
                 gpuClock.CloseCommand = model.CloseAfterCommand;
@@ -155,7 +155,7 @@ namespace ZentaTia.Views {
                 gpuFanSpeed.CloseCommand = model.CloseAfterCommand;
                 MemUsage.CloseCommand = model.CloseAfterCommand;
 
-                cupUsage.DeviceID = displayCard.DeviceID;
+                cpuUsage.DeviceID = displayCard.DeviceID;
                 gpuUsage.DeviceID = displayCard.DeviceID;
                 memoryClock.DeviceID = displayCard.DeviceID;
                 gpuClock.DeviceID = displayCard.DeviceID;
@@ -175,7 +175,7 @@ namespace ZentaTia.Views {
                 // 45.0 percent.
                 gpuFanSpeed.MaxLimit = 4000;
 
-                cupUsage.DeviceType = ZentaTia.Models.DeviceType.CPUUsage;
+                cpuUsage.DeviceType = ZentaTia.Models.DeviceType.CPUUsage;
                 gpuUsage.DeviceType = ZentaTia.Models.DeviceType.GPUUsage;
                 memoryClock.DeviceType = ZentaTia.Models.DeviceType.MemClock;
                 gpuClock.DeviceType = ZentaTia.Models.DeviceType.GPUClock;
@@ -185,7 +185,7 @@ namespace ZentaTia.Views {
                 MemUsage.DeviceType = ZentaTia.Models.DeviceType.MemUsage;
 
                 gpuUsage.Title = ZentaTia.i18n.TranslationSource.Instance[Pi18nString + ".MONITORING_GPUUSAGE"];
-                cupUsage.Title = ZentaTia.i18n.TranslationSource.Instance[Pi18nString + ".MONITORING_CPUUSAGE"];
+                cpuUsage.Title = ZentaTia.i18n.TranslationSource.Instance[Pi18nString + ".MONITORING_CPUUSAGE"];
                 memoryClock.Title = ZentaTia.i18n.TranslationSource.Instance[Pi18nString + ".MONITORING_MEMORYCLOCK"];
                 gpuClock.Title = ZentaTia.i18n.TranslationSource.Instance[Pi18nString + ".MONITORING_GPUCLOCK"];
                 gpuTemperature.Title = ZentaTia.i18n.TranslationSource.Instance[Pi18nString + ".MONITORING_GPUTEMPERATURE"] +
@@ -195,7 +195,7 @@ namespace ZentaTia.Views {
                 MemUsage.Title = ZentaTia.i18n.TranslationSource.Instance[Pi18nString + ".MONITORING_MEMORYUSAGE"];
 
                 gpuUsage.Width = chartWidth;
-                cupUsage.Width = chartWidth;
+                cpuUsage.Width = chartWidth;
                 memoryClock.Width = chartWidth;
                 gpuClock.Width = chartWidth;
                 gpuTemperature.Width = chartWidth;
@@ -206,7 +206,7 @@ namespace ZentaTia.Views {
                 // The order added here is the order shown in the WrapPanel: CPU usage, GPU clock,
                 // memory clock, temperature, voltage, fan, GPU usage, memory usage. This differs
                 // from the order the charts are created in.
-                list.Add(cupUsage);
+                list.Add(cpuUsage);
                 list.Add(gpuClock);
                 list.Add(memoryClock);
                 list.Add(gpuTemperature);

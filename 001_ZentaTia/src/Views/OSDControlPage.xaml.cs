@@ -105,7 +105,7 @@ namespace ZentaTia.Views
             // Runs on the UI thread once a second and resends every value each time. A change
             // reaches the overlay within about a second even if a single send is lost.
             OsdInfoSender.Manager.EnableOSD(this.osdSettings.OnScreen);
-            OsdInfoSender.Manager.SendOSDGraphicData(this.GetGarphicData());
+            OsdInfoSender.Manager.SendOSDGraphicData(this.GetGraphicData());
             OsdInfoSender.Manager.SendOSDItemsVisibility(this.infoPanelVisibilities);
             OsdInfoSender.Manager.SendOSDBgOpacity(this.osdSettings.BackgroundOpacity);
             // Color.ToString gives "#AARRGGBB", for example "#FFFF0000" for opaque red.
@@ -114,8 +114,8 @@ namespace ZentaTia.Views
             OsdInfoSender.Manager.SendOSDTitleColor(this.TitleColorModel.COLORBRUSH.Color.ToString());
             OsdInfoSender.Manager.SendOSDPosition(posStr);
             OsdInfoSender.Manager.SendOSDPanelSize(this.osdSettings.PanelSize.ToString());
-            // 0 means Celsius; any other value is sent as Fahrenheit.
-            OsdInfoSender.Manager.SendOSDTemperatureUnit(AppSettingsViewModel.Instance.TemperatureUint == 0 ? "°C" : "°F");
+            // Celsius is sent as °C; any other value is sent as Fahrenheit.
+            OsdInfoSender.Manager.SendOSDTemperatureUnit(AppSettingsViewModel.Instance.TemperatureUint == Temperature_Scale.Celsius ? "°C" : "°F");
 
             OsdInfoSender.Manager.SendOSDPanelTran_GPU_Usage(i18n.Strings.OSD_GPU_USAGE);
             OsdInfoSender.Manager.SendOSDPanelTran_GPU_Tmp(i18n.Strings.OSD_GPU_TEMP);
@@ -126,7 +126,7 @@ namespace ZentaTia.Views
             OsdInfoSender.Manager.SendOSDPanelTran_MEM_Usage(i18n.Strings.SYSTEM_MEMORY_USAGE);
         }
 
-        private Hashtable GetGarphicData(){
+        private Hashtable GetGraphicData(){
             System.Collections.Hashtable detailTable = new System.Collections.Hashtable() {                
                     {"CARDNAME", AppSettingsViewModel.Instance.CurrentDisplayCard},
                     {"GPUUSAGE", HomeViewModel.Instance.GPUUSAGE},
@@ -256,8 +256,7 @@ namespace ZentaTia.Views
                 }
 
                 ((TextBox)sender).Text = changedText.ToUpper();
-                char[] stringArray = ((TextBox)sender).Text.ToCharArray();
-                RightHotkeyChanged(stringArray[0]);
+                RightHotkeyChanged(((TextBox)sender).Text[0]);
 
                 // Dropping focus right after a valid key lets the next focus clear the box, so one
                 // keystroke replaces the key.
@@ -294,7 +293,7 @@ namespace ZentaTia.Views
         void SetupHotkeyZoneOpacity(bool enable)
         {
             // Guards against the named panel not existing yet.
-            if((StackPanel) this.FindName("HotkeyZone") != null){
+            if(this.FindName("HotkeyZone") != null){
                 HotkeyZone.Opacity = enable ? 1 : 0.4;
             }
         }
@@ -329,7 +328,7 @@ namespace ZentaTia.Views
             CheckBox cb = sender as CheckBox;
             Console.WriteLine("{0}, {1}", cb.Name, cb.IsChecked);
 
-            switch (cb.Name.ToString())
+            switch (cb.Name)
             {
                 case "cbMemory_Usage":
                     if (cb.IsChecked.Value == true)
@@ -426,7 +425,7 @@ namespace ZentaTia.Views
             RadioButton rb = sender as RadioButton;
             Console.WriteLine("{0}, {1}", rb.Name, rb.IsChecked);
 
-            switch (rb.Name.ToString())
+            switch (rb.Name)
             {
                 case "rbSmall":
                     osdSettings.PanelSize = PanelSize.Small;//small
@@ -447,7 +446,7 @@ namespace ZentaTia.Views
             RadioButton rb = sender as RadioButton;
             Console.WriteLine("{0}, {1}", rb.Name, rb.IsChecked);
 
-            switch (rb.Name.ToString())
+            switch (rb.Name)
             {
                 case "position_LT":
                     // X picks the row (0 top, 1 bottom) and Y the column (0 left, 1 right).
@@ -471,7 +470,7 @@ namespace ZentaTia.Views
         private void OpenColorPicker(object sender, RoutedEventArgs e)
         {
             Button btn = sender as Button;
-            Console.WriteLine("{0}", (SolidColorBrush)btn.Background);
+            Console.WriteLine("{0}", btn.Background);
 
             // Created once on first use and reused for all three buttons.
             if (_colorPickerWin == null)
@@ -481,7 +480,7 @@ namespace ZentaTia.Views
             MainWindow mainWin = (MainWindow)Application.Current.MainWindow;
             // The mask is removed only after OpenDialog returns.
             mainWin.showMask(true);
-            switch (btn.Name.ToString())
+            switch (btn.Name)
             {
                 case "btnReadingColor":
                     // Seeds the dialog with the button's current colour. That colour is bound to
@@ -522,14 +521,14 @@ namespace ZentaTia.Views
         private void syncInfoInPanelOptions()
         {
             int informationsInPanel = (int)this.osdSettings.InformationsInPanel;
-            int OE = 8;//size of bool array
-            for(int i = 0; i < OE; i++){
+            int optionCount = 8;//size of bool array
+            for(int i = 0; i < optionCount; i++){
                 // Bit i lands at index 7-i, so the highest of the low eight bits drives index 0
                 // (GPU Usage) and bit 0 drives index 7 (System Time). For example, 129 (bits 7 and
                 // 0) shows only GPU Usage and System Time. Bits above 7 are ignored.
-                var result = (((informationsInPanel >> i) % 2) > 0) ? true : false;
-                cbInfoPanelOptions[OE-1-i] = result;
-                infoPanelVisibilities[OE-1-i] = result ? Visibility.Visible : Visibility.Collapsed;
+                var result = ((informationsInPanel >> i) % 2) > 0;
+                cbInfoPanelOptions[optionCount-1-i] = result;
+                infoPanelVisibilities[optionCount-1-i] = result ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
