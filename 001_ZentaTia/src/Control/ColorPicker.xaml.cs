@@ -65,7 +65,7 @@ namespace ZentaTia.Control
 
         }
 
-        #region Properity
+        #region Property
         public ICommand ColorCommand
         {
             get { return (ICommand)GetValue(ColorCommandProperty); }
@@ -206,15 +206,15 @@ namespace ZentaTia.Control
 
         }
         /// <summary>
-        /// Besides the channels, stores o as the view model's flag, after the three channels are
-        /// written.
+        /// Besides the channels, stores onlyChangeRGB as the view model's flag, after the three
+        /// channels are written.
         /// </summary>
-        private void SyncRGB(byte r, byte g, byte b, bool o)
+        private void SyncRGB(byte r, byte g, byte b, bool onlyChangeRGB)
         {
             _viewModel.Red = r;
             _viewModel.Green = g;
             _viewModel.Blue = b;
-            _viewModel._OnlyChangeRGB = o;
+            _viewModel._OnlyChangeRGB = onlyChangeRGB;
 
         }
         public void ClickDefaultColor(object sender, MouseEventArgs e)
@@ -374,7 +374,7 @@ namespace ZentaTia.Control
             Canvas.SetLeft(PickerPoint, pos.X - PickerPoint.Width / 2);
             Canvas.SetTop(PickerPoint, pos.Y - PickerPoint.Height / 2);
         }
-        public void ClickUserCustumColor(object sender, EventArgs e)
+        public void ClickUserCustomColor(object sender, EventArgs e)
         {
             Color color = ((sender as System.Windows.Shapes.Ellipse).Fill as SolidColorBrush).Color;
             SyncRGB(color.R, color.G, color.B);
@@ -389,13 +389,13 @@ namespace ZentaTia.Control
         /// Sets the delete label when the menu opens, so it follows the language in use at that
         /// moment. Item 0 is the entry that AddUserCustomColor adds.
         /// </summary>
-        public void ClickUserCustumColorMenu(object sender, EventArgs e)
+        public void ClickUserCustomColorMenu(object sender, EventArgs e)
         {
 
             var item = (sender as Ellipse).ContextMenu.Items.GetItemAt(0) as MenuItem;
             item.Header = Strings.ResourceManager.GetString("COLOR_DELETE", TranslationSource.Instance.CurrentCulture);
         }
-        public void RightClickUserCustumColor(object sender, EventArgs e)
+        public void RightClickUserCustomColor(object sender, EventArgs e)
         {
 
             var contextMenu = (ContextMenu)((MenuItem)sender).Parent;
@@ -448,11 +448,11 @@ namespace ZentaTia.Control
                 Margin = new Thickness(0, 2, 4, 2)
             };
             ellipse.Style = (Style)this.Resources["SelectColor"];
-            ellipse.MouseLeftButtonDown += this.ClickUserCustumColor;
-            ellipse.MouseRightButtonDown += this.ClickUserCustumColorMenu;
+            ellipse.MouseLeftButtonDown += this.ClickUserCustomColor;
+            ellipse.MouseRightButtonDown += this.ClickUserCustomColorMenu;
             ellipse.ContextMenu = new ContextMenu();
             var item = new MenuItem();
-            item.Click += this.RightClickUserCustumColor;
+            item.Click += this.RightClickUserCustomColor;
             item.Header = Strings.ResourceManager.GetString("COLOR_DELETE", TranslationSource.Instance.CurrentCulture);
             ellipse.ContextMenu.Items.Add(item);
             ColorContainer.Children.Insert(1, ellipse);

@@ -91,7 +91,7 @@ namespace ZentaTia.Control
     {
 
         private ColorPickerModel _model;
-        private SolidColorBrush _selclrbrh = new SolidColorBrush(Colors.White);
+        private SolidColorBrush _selectedColorBrush = new SolidColorBrush(Colors.White);
         /// <summary>
         /// When false, setting Red, Green or Blue does not raise RGBHandler, which lets code set
         /// all three without an event per channel.
@@ -169,7 +169,7 @@ namespace ZentaTia.Control
                     _model.selectedColor = value;
                     this.OnPropertyChanged("SelectedColor");
 
-                    _selclrbrh.Color = SelectedColor;
+                    _selectedColorBrush.Color = SelectedColor;
                     this.OnPropertyChanged("SelectedColorBrush");
                 }
             }
@@ -179,7 +179,7 @@ namespace ZentaTia.Control
         {
             get
             {
-                return _selclrbrh;
+                return _selectedColorBrush;
             }
         }
         public System.Windows.Media.Color LightMaxColor
@@ -195,8 +195,7 @@ namespace ZentaTia.Control
                 if (lock_lightmaxcolor == true) return;
 
                 HSVColor curHSV = new HSVColor(value);
-                double maxRGB = 0;
-                maxRGB = Math.Max(value.R, Math.Max(value.G, value.B));
+                double maxRGB = Math.Max(value.R, Math.Max(value.G, value.B));
                 curHSV.Value = 1;
                 System.Windows.Media.Color c = curHSV.ToColor();
 

@@ -36,7 +36,7 @@ namespace ZentaTia.Control
 
         public Color ToColor()
         {
-            return HSVColor.HSV2RGB(this); ;
+            return HSVColor.HSV2RGB(this);
         }
 
         public static HSVColor Convert(Color color)
@@ -70,7 +70,7 @@ namespace ZentaTia.Control
                 // (255,0,255) gives 60*(0-255)/255 = -60, which wraps to 300.
                 if (max == color.R)
                 {
-                    value.Hue = (60 * (double)(color.G - color.B) / (double)(max - min));
+                    value.Hue = (60 * (double)(color.G - color.B) / (max - min));
                     if (value.Hue < 0)
                     {
                         value.Hue += 360;
@@ -78,7 +78,7 @@ namespace ZentaTia.Control
                 }
                 else if (max == color.G)
                 {
-                    value.Hue = 60 * (2 + (double)(color.B - color.R) / (double)(max - min));
+                    value.Hue = 60 * (2 + (double)(color.B - color.R) / (max - min));
                     if (value.Hue < 0)
                     {
                         value.Hue += 360;
@@ -86,7 +86,7 @@ namespace ZentaTia.Control
                 }
                 else if (max == color.B)
                 {
-                    value.Hue = 60 * (4 + (double)(color.R - color.G) / (double)(max - min));
+                    value.Hue = 60 * (4 + (double)(color.R - color.G) / (max - min));
                     if (value.Hue < 0)
                     {
                         value.Hue += 360;

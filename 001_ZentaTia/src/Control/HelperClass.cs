@@ -174,14 +174,14 @@ namespace ZentaTia.Control
         {
             if(maximum <= minimum) return 0.0d;
 
-            var remainigValue = maximum - minimum;
+            var remainingValue = maximum - minimum;
             progressValue = progressValue - minimum;
 
 
-            if (remainigValue <= 0 || progressValue <= 0)
+            if (remainingValue <= 0 || progressValue <= 0)
                 return 0.0d;
 
-            var value = (progressValue / remainigValue) * 100;
+            var value = (progressValue / remainingValue) * 100;
             return value >= 100 ? 100 : value;
         }
         #endregion

@@ -68,7 +68,7 @@ namespace ZentaTia.Control
             polygonColor.GradientStops.Add(new GradientStop(System.Windows.Media.Color.FromArgb(0, 14, 216, 204), 1));
             AddLineDefinition("#00C8EC", polygonColor);
 
-            _hoverLine = HoverLineDefinintion("#00C8EC", 1, 99);
+            _hoverLine = HoverLineDefinition("#00C8EC", 1, 99);
             CloseTable.Visibility = Visibility.Hidden;
         }
         public System.Windows.Input.ICommand CloseCommand
@@ -213,11 +213,11 @@ namespace ZentaTia.Control
                 _linesShadow[j].Points.Add(LineShadowBottomRightPoint); //set lineshadow initail points
                 // Second polygon corner at the floor: x 0 once the buffer is full, otherwise the x
                 // where real data starts, so unfilled slots are not shaded.
-                Point laststAastParameter = new Point(
+                Point floorStartPoint = new Point(
                    float.IsNaN(_linesChartModelData[j][_oldestDataIdx].PercentAge) ? (MaxNumOfData - _oldestDataIdx) : 0,
                    99
                 );
-                _linesShadow[j].Points.Add(laststAastParameter);
+                _linesShadow[j].Points.Add(floorStartPoint);
 
 
                 // First graphics line
@@ -230,7 +230,7 @@ namespace ZentaTia.Control
                         float yAxle = _linesChartModelData[j][oldestIdx].PercentAge;
                         // Clamps to 0..100 and flips the axis: 100% maps to y 1 and 0% to y 101,
                         // e.g. 75% gives y 26.
-                        float percentage = (float)((100 - ((yAxle < 0) ? 0 : ((yAxle > 100) ? 100 : yAxle))) + 1);
+                        float percentage = (100 - ((yAxle < 0) ? 0 : ((yAxle > 100) ? 100 : yAxle))) + 1;
                         _linesShadow[j].Points.Add(new Point(graphicsLineX, percentage));
                     }
                     ++graphicsLineX;
@@ -254,7 +254,7 @@ namespace ZentaTia.Control
                     if (!float.IsNaN(_linesChartModelData[seriesIndex][oldestIdx].PercentAge))
                     {
                         float yAxle = _linesChartModelData[seriesIndex][oldestIdx].PercentAge;
-                        float percentage = (float)((100 - ((yAxle < 0) ? 0 : ((yAxle > 100) ? 100 : yAxle))) + 1);
+                        float percentage = (100 - ((yAxle < 0) ? 0 : ((yAxle > 100) ? 100 : yAxle))) + 1;
                         _lines[seriesIndex].Points.Add(new Point(graphicsLineX, percentage));
                     }
                     ++graphicsLineX;
@@ -357,8 +357,8 @@ namespace ZentaTia.Control
                 while ((((visual = VisualTreeHelper.GetParent(visual) as Visual) is ScrollViewer) == false))
                 {
                 }
-                ScrollViewer aV = (visual as ScrollViewer);
-                DiscretedataPopup.IsOpen = IsFullyOrPartiallyVisible(DiscretedataPopup, aV);
+                ScrollViewer scrollViewer = (visual as ScrollViewer);
+                DiscretedataPopup.IsOpen = IsFullyOrPartiallyVisible(DiscretedataPopup, scrollViewer);
                 Current_Value.Text = DeviceType == DeviceType.Temperature ? ConvertTemperature(_temperatureCtoF, curValue).ToString() : curValue.ToString();
                 Current_Time.Text = curTime.ToString("HH:mm:ss");
             }
@@ -393,7 +393,7 @@ namespace ZentaTia.Control
         }
 
 
-        private System.Windows.Shapes.Line HoverLineDefinintion(string colorValue, double w, double h)
+        private System.Windows.Shapes.Line HoverLineDefinition(string colorValue, double w, double h)
         {
             var line = new Line();
             line.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);

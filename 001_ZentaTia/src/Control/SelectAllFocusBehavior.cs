@@ -34,7 +34,7 @@ namespace ZentaTia.Control
             frameworkElement.SetValue(EnableProperty, value);
         }
 
-        #region private memthod
+        #region private method
 
         /// <summary>
         /// Subscribes on true and unsubscribes on false, so toggling does not stack handlers.
