@@ -469,7 +469,7 @@ namespace ZentaTia.Models
                 Log.Logger.Information("GetGPUVoltageRange: {0} {1} {2} {3}", minValue, maxValue, step, defValue);
 
                 _VgaControl.GetGPUVoltageOffset(ref curValue);
-                Log.Logger.Information("GetGPUVotageOffset: {0}", curValue);
+                Log.Logger.Information("GetGPUVoltageOffset: {0}", curValue);
 
                 this.GPUVoltageMax = maxValue;
                 this.GPUVoltageMin = minValue;

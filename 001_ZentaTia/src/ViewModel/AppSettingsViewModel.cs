@@ -26,7 +26,7 @@ namespace ZentaTia.ViewModel
 
         private bool _checkonstartup = false;
         private bool _autoStartUpWithWindow = false;
-        private bool _startUpMinimmized = false;
+        private bool _startUpMinimized = false;
 
         private Temperature_Scale _tempunit;
         private List<string> _displaycards = new List<string>();
@@ -157,18 +157,18 @@ namespace ZentaTia.ViewModel
             }
         }
 
-        public bool StartUpWithMinimmized
+        public bool StartUpWithMinimized
         {
-            get { return _startUpMinimmized; }
+            get { return _startUpMinimized; }
             set
             {
-                if( _startUpMinimmized != value )
+                if( _startUpMinimized != value )
                 {
-                    _startUpMinimmized = value;
-                    OnPropertyChanged("StartUpWithMinimmized");
+                    _startUpMinimized = value;
+                    OnPropertyChanged("StartUpWithMinimized");
                     // The bool is stored as StartUpBehavior: true maps to Minimized, false to
                     // Normal.
-                    AppConfigModel.GlobalSettings.AppSettings.StartUpWith = _startUpMinimmized==true ? StartUpBehavior.Minimized : StartUpBehavior.Normal;
+                    AppConfigModel.GlobalSettings.AppSettings.StartUpWith = _startUpMinimized==true ? StartUpBehavior.Minimized : StartUpBehavior.Normal;
                     AppSettingsTool.Manager.SaveAppSettings();
                 }
             }
@@ -214,7 +214,7 @@ namespace ZentaTia.ViewModel
             LastCheck = AppConfigModel.GlobalSettings.AppSettings.LastUpdate;
             LOGFrequency = AppConfigModel.GlobalSettings.AppSettings.LOGFrequency;
             TemperatureUint = AppConfigModel.GlobalSettings.AppSettings.TemperatureUint;
-            StartUpWithMinimmized = AppConfigModel.GlobalSettings.AppSettings.StartUpWith == StartUpBehavior.Minimized;
+            StartUpWithMinimized = AppConfigModel.GlobalSettings.AppSettings.StartUpWith == StartUpBehavior.Minimized;
             // Only set in memory here; it is persisted by the next save.
             AppConfigModel.GlobalSettings.AppSettings.Version = CurrentVersion;
             // Sets the field directly so loading does not call SetEnableAutoStart, then raises the

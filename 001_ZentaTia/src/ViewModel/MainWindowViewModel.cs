@@ -22,15 +22,15 @@ namespace ZentaTia.ViewModel
                 }
                 return instance;
             } }
-        private bool _isWaitin;
+        private bool _isWaiting;
 
-        public bool IsWaitin
+        public bool IsWaiting
         {
-            get => _isWaitin;
+            get => _isWaiting;
             set
             {
-                _isWaitin = value;
-                OnPropertyChanged("IsWaitin");
+                _isWaiting = value;
+                OnPropertyChanged("IsWaiting");
             }
         }
 

@@ -45,7 +45,7 @@ namespace ZentaTia.Views
 		/// </summary>
 		static int nRainbowColors = 7;
 		static int nMagicColors = 15;
-		static int nMeteroColors = 12;
+		static int nMeteorColors = 12;
 		/// <summary>
 		/// Number of cycles a random breathing animation runs in each zone before
 		/// ColorAnimationCompleted replaces it, in the order FrostBlade, AeroBlade, Logo.
@@ -84,7 +84,7 @@ namespace ZentaTia.Views
 			Color.FromRgb(150,  0,100),
 			Color.FromRgb(200,  0, 50),
 		};
-		Color[] MeteroColorTable = new Color[]{
+		Color[] MeteorColorTable = new Color[]{
 			Color.FromRgb(250,  0,  0),
 			Color.FromRgb(200, 50,  0),
 			Color.FromRgb(100,150,  0),
@@ -941,20 +941,20 @@ namespace ZentaTia.Views
 						double effectSpeed1 = effectTime * 4;
 						double effectSpeed = effectTime;
 						double effectDuration1 = 32.0 * effectSpeed + 1.00;
-						double duration = (effectTime + effectSpeed1 + effectDuration1) * nMeteroColors;
+						double duration = (effectTime + effectSpeed1 + effectDuration1) * nMeteorColors;
 						for (int i = 0; i < totalLEDs; i++)
 						{
 							innerAnimation2[i] = new ColorAnimationUsingKeyFrames();
 							innerAnimation2[i].Duration = TimeSpan.FromSeconds(duration);
 							double effectDurationTime = effectSpeed * i;
-							for (int j = 0; j < nMeteroColors; j++)
+							for (int j = 0; j < nMeteorColors; j++)
 							{
 								// Step1: black
 								innerAnimation2[i].KeyFrames.Add(new LinearColorKeyFrame(black, KeyTime.FromTimeSpan(TimeSpan.FromSeconds(effectDurationTime))));
 								effectDurationTime += effectTime;
 
 								// Step2: rising color
-								innerAnimation2[i].KeyFrames.Add(new LinearColorKeyFrame(MeteroColorTable[j], KeyTime.FromTimeSpan(TimeSpan.FromSeconds(effectDurationTime))));
+								innerAnimation2[i].KeyFrames.Add(new LinearColorKeyFrame(MeteorColorTable[j], KeyTime.FromTimeSpan(TimeSpan.FromSeconds(effectDurationTime))));
 								effectDurationTime += effectSpeed1;
 
 								// Step3: falling color

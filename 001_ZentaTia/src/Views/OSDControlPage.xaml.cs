@@ -375,7 +375,7 @@ namespace ZentaTia.Views
                         osdSettings.InformationsInPanel = osdSettings.InformationsInPanel ^ InforsPanel.GPU_Temperature;
                     }
                     break;
-                case "cbGPU_Votage":
+                case "cbGPU_Voltage":
                     if (cb.IsChecked.Value == true)
                     {
                         osdSettings.InformationsInPanel = osdSettings.InformationsInPanel | InforsPanel.GPU_Voltage;
