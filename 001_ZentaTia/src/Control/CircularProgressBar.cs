@@ -26,7 +26,7 @@ namespace ZentaTia.Control
         #region Fields
 
         private Grid rootGrid;
-        private TextBlock progressBarContentPresenter;
+        private TextBlock progressBarText;
         private Size availableSize;
         private Path track;
         private Path thumb;
@@ -684,9 +684,9 @@ namespace ZentaTia.Control
             var imgBr = GetRingBGImage("Images/home_circlebg.png");
             border.Background = imgBr;
             contentPanel = new Canvas();
-            progressBarContentPresenter = new TextBlock();
-            progressBarContentPresenter.SizeChanged += ProgressBarContentPresenter_SizeChanged;
-            contentPanel.Children.Add(progressBarContentPresenter);
+            progressBarText = new TextBlock();
+            progressBarText.SizeChanged += ProgressBarText_SizeChanged;
+            contentPanel.Children.Add(progressBarText);
             this.Content = rootGrid;
             this.track = new Path { Fill = TrackColor, UseLayoutRounding = true };
             this.indeterminateProgressPath = new Path { Fill = ProgressColor, UseLayoutRounding = true };
@@ -710,11 +710,11 @@ namespace ZentaTia.Control
         /// The text width changes with the value, so the text is re-centred horizontally whenever
         /// its size changes.
         /// </summary>
-        private void ProgressBarContentPresenter_SizeChanged(object sender, SizeChangedEventArgs e)
+        private void ProgressBarText_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             if (e.PreviousSize == e.NewSize) return;
-            var size = progressBarContentPresenter.DesiredSize;
-            Canvas.SetLeft(progressBarContentPresenter, actualCenter.X - size.Width / 2);
+            var size = progressBarText.DesiredSize;
+            Canvas.SetLeft(progressBarText, actualCenter.X - size.Width / 2);
         }
 
         private void AddIndicatorVisual(Path path, double outerCoefficient, double innerCoefficient, double value)
@@ -1146,10 +1146,10 @@ namespace ZentaTia.Control
 
         private void UpdateProgressContent()
         {
-            if (progressBarContentPresenter == null)
+            if (progressBarText == null)
                 return;
             // The old text is cleared; the branches below set the new one, if any.
-            progressBarContentPresenter.ClearValue(TextBlock.TextProperty);
+            progressBarText.ClearValue(TextBlock.TextProperty);
             // The text is measured against the ring's diameter, so very long text wraps or clips
             // within the ring.
             var availableRadius = Math.Max(trackOuterCoefficient, trackInnerCoefficient);
@@ -1159,29 +1159,29 @@ namespace ZentaTia.Control
 
             if(ProgressContent != null)
             {
-                progressBarContentPresenter.Foreground = new SolidColorBrush(Colors.White);
-                progressBarContentPresenter.Text = ProgressContent.ToString();               
-                progressBarContentPresenter.FontSize = 20;
-                progressBarContentPresenter.Measure(new Size(maximumDistance, maximumDistance));
-                hOffset = progressBarContentPresenter.DesiredSize.Width / 2;
-                vOffset = progressBarContentPresenter.DesiredSize.Height / 2;
+                progressBarText.Foreground = new SolidColorBrush(Colors.White);
+                progressBarText.Text = ProgressContent.ToString();               
+                progressBarText.FontSize = 20;
+                progressBarText.Measure(new Size(maximumDistance, maximumDistance));
+                hOffset = progressBarText.DesiredSize.Width / 2;
+                vOffset = progressBarText.DesiredSize.Height / 2;
             } else if (ShowProgressValue && !IsIndeterminate) {
-                progressBarContentPresenter.Foreground = new SolidColorBrush(Colors.White);          
-                progressBarContentPresenter.FontSize = 32;
+                progressBarText.Foreground = new SolidColorBrush(Colors.White);          
+                progressBarText.FontSize = 32;
                 // Rounds to three decimals, so long floating-point fractions are not shown.
-                progressBarContentPresenter.Text = Math.Round(Progress, 3).ToString();
-                progressBarContentPresenter.FontWeight = FontWeights.Bold;
+                progressBarText.Text = Math.Round(Progress, 3).ToString();
+                progressBarText.FontWeight = FontWeights.Bold;
                 // The font is loaded from the application's packed fonts folder by family name. If
                 // the font cannot be resolved, WPF uses a fallback font.
-                progressBarContentPresenter.FontFamily = new FontFamily(new Uri("pack://application:,,,/fonts/"), "./#Predator");
-                progressBarContentPresenter.Measure(new Size(maximumDistance, maximumDistance));
-                hOffset = progressBarContentPresenter.DesiredSize.Width / 2;
-                vOffset = progressBarContentPresenter.DesiredSize.Height / 2;
+                progressBarText.FontFamily = new FontFamily(new Uri("pack://application:,,,/fonts/"), "./#Predator");
+                progressBarText.Measure(new Size(maximumDistance, maximumDistance));
+                hOffset = progressBarText.DesiredSize.Width / 2;
+                vOffset = progressBarText.DesiredSize.Height / 2;
             }
 
             // Half the measured size is subtracted so the text's centre sits on the ring centre.
-            Canvas.SetLeft(progressBarContentPresenter, actualCenter.X - hOffset);
-            Canvas.SetTop(progressBarContentPresenter, actualCenter.Y - vOffset);
+            Canvas.SetLeft(progressBarText, actualCenter.X - hOffset);
+            Canvas.SetTop(progressBarText, actualCenter.Y - vOffset);
         }
 
         #endregion
